@@ -537,6 +537,7 @@ namespace orc_getchars
             imglist.Clear();
             //获取文件夹下的所有gif图片
             String[] gifpath = Directory.GetFiles(filepath, "*.gif");
+            Array.Sort(gifpath);
             foreach (String gifname in gifpath)
             {
                 orcimg myimg = new orcimg();

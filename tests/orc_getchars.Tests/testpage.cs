@@ -45,20 +45,21 @@ namespace orc_getchars.Tests
         public static Bitmap draw(string[] lines, float size = 12)
         {
             Font font = new Font("宋体", size);
+            //一个字一个字地画，字间留一个点
+            float pitchx = size * 96 / 72 + 1;
             int pitch = (int)(size * 2);
             int width = 0;
-            using (Bitmap probe = new Bitmap(8, 8))
-            using (Graphics g = Graphics.FromImage(probe))
-            {
-                foreach (string line in lines)
-                    width = Math.Max(width, (int)g.MeasureString(line, font).Width);
-            }
+            foreach (string line in lines)
+                width = Math.Max(width, (int)(line.Length * pitchx));
             Bitmap bmp = new Bitmap(width + 10, Math.Max(120, pitch * lines.Length + 10));
             using (Graphics g = Graphics.FromImage(bmp))
             {
                 g.Clear(Color.White);
                 for (int i = 0; i < lines.Length; i++)
-                    g.DrawString(lines[i], font, Brushes.Black, 5, 5 + i * pitch);
+                {
+                    for (int k = 0; k < lines[i].Length; k++)
+                        g.DrawString(lines[i][k].ToString(), font, Brushes.Black, 5 + k * pitchx, 5 + i * pitch);
+                }
             }
             //文字纯黑：按字库的阈值170二值化，gif的调色板不会改变笔画
             for (int y = 0; y < bmp.Height; y++)

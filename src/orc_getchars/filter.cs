@@ -457,7 +457,7 @@ namespace orc_getchars
             f1 = save1.find("findstr", 0);
             if (f1 == -1)
             {
-                ret = false;
+                findstr = "";
             }
             else
             {

@@ -89,7 +89,7 @@ namespace orc_getchars
         public List<orcimg> imglist;        
 
         public Boolean warning;//图片过大可能是广告
-        String parenturl;//图片地址，RSS地址
+        String parenturl = "";//图片地址，RSS地址
 
 
         public byte[] madetobyte()
@@ -135,7 +135,7 @@ namespace orc_getchars
             i = sa.find("parenturl", 0);
             if (i == -1)
             {                
-                ret = false;
+                parenturl = "";
             }
             else
             {

@@ -8,16 +8,7 @@ namespace dalridor
         //con从ben开始的len个字节和cmp的前len个字节相同
         public static bool byte_cmp(byte[] con, int ben, byte[] cmp, int len)
         {
-            if (con == null || cmp == null || ben < 0)
-                return false;
-            if (ben + len > con.Length || len > cmp.Length)
-                return false;
-            for (int i = 0; i < len; i++)
-            {
-                if (con[ben + i] != cmp[i])
-                    return false;
-            }
-            return true;
+            return byteifsame(con, ben, cmp, 0, len);
         }
         //同上，英文字母不分大小写
         public static bool byte_icmp(byte[] con, int ben, byte[] cmp, int len)

@@ -139,9 +139,7 @@ namespace orc_getchars.Tests
         [Fact]
         public void session_is_saved_and_loaded()
         {
-            string dir = testpage.tempdir();
-            testpage.savegif(testpage.page1, Path.Combine(dir, "1.gif"));
-            testpage.savegif(testpage.page2, Path.Combine(dir, "2.gif"));
+            string dir = testpage.folder();
             imglists imgs = testpage.ocr(dir);
             string filename = Path.Combine(dir, "session.hkw");
             Assert.True(imgs.savetofile(filename));

@@ -20,10 +20,7 @@ namespace orc_getchars.Tests
         [Fact]
         public void folder_gives_each_picture()
         {
-            string dir = testpage.tempdir();
-            testpage.savegif(testpage.page1, Path.Combine(dir, "1.gif"));
-            testpage.savegif(testpage.page2, Path.Combine(dir, "2.gif"));
-            imglists imgs = testpage.ocr(dir);
+            imglists imgs = testpage.ocr(testpage.folder());
             Assert.Equal(testpage.text(testpage.page1) + testpage.text(testpage.page2), Program.outtext(imgs, Program.loadsetting()));
         }
 

@@ -82,6 +82,15 @@ namespace orc_getchars.Tests
             return filename;
         }
 
+        //一个文件夹，里面1.gif是page1，2.gif是page2
+        public static string folder()
+        {
+            string dir = tempdir();
+            savegif(page1, Path.Combine(dir, "1.gif"));
+            savegif(page2, Path.Combine(dir, "2.gif"));
+            return dir;
+        }
+
         public static string tempdir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "orc_getchars_test_" + Guid.NewGuid().ToString("N"));

@@ -23,7 +23,7 @@ namespace dalridor
                     follow = 3;
                 else
                     return 0;
-                if (i + follow >= len && follow > 0)
+                if (i + follow >= len)
                     return 0;
                 for (int j = 1; j <= follow; j++)
                 {

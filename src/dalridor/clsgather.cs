@@ -405,7 +405,7 @@ namespace dalridor
             cnt = save.find("operate_prefix", 0);
             if (cnt == -1)
             {
-                ret = false;
+                operate_prefix = new byte[0];
             }
             else
             {
@@ -416,7 +416,7 @@ namespace dalridor
             cnt = save.find("operate_prostfix", 0);
             if (cnt == -1)
             {
-                ret = false;
+                operate_prostfix = new byte[0];
             }
             else
             {

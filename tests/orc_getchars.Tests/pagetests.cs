@@ -112,13 +112,18 @@ namespace orc_getchars.Tests
             Assert.Equal("\r\n春风吹过山岗，河村口的老树下坐着几位\r\n孩子们跑来跑去，太阳落山了，炊烟从屋", ocragain(page));
 
             //显示的坐标：上面每一行多24行
+            //剪在最后一行上面，留下的字还在原来的列
             page = testpage.ocrpage(testpage.page1);
             List<rowcharslist> rows = page.charslistfromimg.chars;
-            int between = (rows[1].rowchars[0].end_height + rows[2].rowchars[0].beg_height) / 2 + 2 * 24;
-            page.delup(between);
-            Assert.Equal(testpage.text(new[] { testpage.page1[2], testpage.page1[3] }), ocragain(page));
+            page.show_img(Graphics.FromImage(new Bitmap(400, 300)), 12, 0.9, -1, -1, -1);
+            int ben_char_w = rows[3].rowchars[0].ben_char_w;
+            page.delup((rows[2].rowchars[0].end_height + rows[3].rowchars[0].beg_height) / 2 + 3 * 24);
+            Assert.Equal(testpage.page1[3], ocragain(page));
+            Assert.Equal(ben_char_w, page.charslistfromimg.chars[0].rowchars[0].ben_char_w);
 
             page = testpage.ocrpage(testpage.page1);
+            rows = page.charslistfromimg.chars;
+            int between = (rows[1].rowchars[0].end_height + rows[2].rowchars[0].beg_height) / 2 + 2 * 24;
             page.show_img(Graphics.FromImage(new Bitmap(400, 300)), 12, 0.9, -1, -1, -1);
             page.deldown(between);
             Assert.Equal(testpage.text(new[] { testpage.page1[0], testpage.page1[1] }), ocragain(page));
@@ -166,6 +171,11 @@ namespace orc_getchars.Tests
             Assert.True(one.loadfromfile(Path.Combine(dir, "page.hkw")));
             Assert.Equal(testpage.text(testpage.page1), text(one));
             Assert.Equal(page.showimgcontaincharnum(), one.showimgcontaincharnum());
+            //读入的页面可以显示和剪切
+            one.defaultword = word;
+            one.show_img(Graphics.FromImage(new Bitmap(400, 300)), 12, 0.9, -1, -1, -1);
+            one.delleft(5 + 17 * 2 - 1);
+            Assert.StartsWith("春风吹过山岗，河水静静地流向远方。的老树下", ocragain(one));
             Assert.False(one.loadfromfile(Path.Combine(dir, "none.hkw")));
         }
     }

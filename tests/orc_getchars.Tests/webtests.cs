@@ -158,12 +158,14 @@ namespace orc_getchars.Tests
             {
                 url = server.root + "book/1.html";
                 distillcontent distill = rules();
+                distill.catchlist[0].dealwithrule.add_operate(new operate_single(2, gb("春风"), gb("")));
                 distill.multirun = 1;
                 distill.rulename = "测试规则";
                 Assert.True(distill.savetofile(rulefile));
                 int catchnum = 0;
                 Assert.True(distill.getcontent(url, ref catchnum, true));
                 expected = distill.catchlist[0].result;
+                Assert.StartsWith("第一页的正文， 吹过。", expected);
                 his_url_save his = new his_url_save();
                 his.savehtmlfromstore(url, distill.htmltemp);
                 Assert.True(his.savetofile(hisfile));

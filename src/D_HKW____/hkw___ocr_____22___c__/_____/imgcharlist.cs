@@ -214,6 +214,7 @@ namespace orc_getchars
         {
             dalridor.belnelix_classsave_function save = new dalridor.belnelix_classsave_function();
             save.addsingle("lattice_str", lattice_str);
+            save.addsingle("soucepic", soucepic);
             save.addsingle("img_length", BitConverter.GetBytes(img_length));
             save.addsingle("img_weight", BitConverter.GetBytes(img_weight));
             save.addsingle("similarnum", BitConverter.GetBytes(similarnum));
@@ -237,6 +238,12 @@ namespace orc_getchars
             {
                 lattice_str = new byte[save.savelist[index].con.Length];
                 Array.Copy(save.savelist[index].con, lattice_str, save.savelist[index].con.Length);
+            }
+            index = save.find("soucepic", 0);
+            if (index != -1)
+            {
+                soucepic = new byte[save.savelist[index].con.Length];
+                Array.Copy(save.savelist[index].con, soucepic, save.savelist[index].con.Length);
             }
             index = save.find("img_length", 0);
             if (index == -1)
@@ -305,7 +312,7 @@ namespace orc_getchars
         //剪切图片
         public void delup(int y)
         {
-              if (y < 0 || y >= this.show_img_length()) return;
+              if (y < 0 || y >= show_length) return;
               int benheigt = 0;
               foreach (rowcharslist row in this.charslistfromimg.chars)
               {
@@ -320,7 +327,7 @@ namespace orc_getchars
               y -= benheigt * 24;
               if (y < 0 || y >= img_length) return;
               byte[] array=new byte[img_weight*(img_length-y-1)];
-              Array.Copy(this.soucepic, img_weight * y + 1, array, 0, this.soucepic.Length - img_weight * (y + 1));
+              Array.Copy(this.soucepic, img_weight * (y + 1), array, 0, this.soucepic.Length - img_weight * (y + 1));
               this.addimg(array, img_weight, img_length - y - 1);
               if(defaultword==null)
                   this.comminute(32,32,false,0);

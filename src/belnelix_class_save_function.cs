@@ -127,8 +127,8 @@ namespace dalridor
         public static byte[] loadtofile(string filename)
         {
             byte[] ret = belnelix_file_operate.readfile(filename);
-            if (ret == null)
-                return ret;
+            if (ret == null || ret.Length < 8)
+                return null;
             int len = BitConverter.ToInt32(ret, 0);
             if (len != ret.Length)
                 return null;

@@ -318,7 +318,7 @@ namespace dalridor
 					
 					domain = Dns.GetHostEntry(str);
 					IPAddress[] ipadd=domain.AddressList;
-					ipstr=ipadd[0].ToString();
+					ipstr=Array.Find(ipadd,a=>a.AddressFamily==AddressFamily.InterNetwork).ToString();//download()的socket只用IPv4
 					return ipstr;
 				}
 				catch (Exception e)

@@ -177,6 +177,9 @@ namespace orc_getchars.Tests
             one.delleft(5 + 17 * 2 - 1);
             Assert.StartsWith("春风吹过山岗，河水静静地流向远方。的老树下", ocragain(one));
             Assert.False(one.loadfromfile(Path.Combine(dir, "none.hkw")));
+            //写了一半的文件：读不出来，不抛异常
+            File.WriteAllBytes(filename, new byte[2]);
+            Assert.False(loaded.loadfromfile(filename));
         }
     }
 }

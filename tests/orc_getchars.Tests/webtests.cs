@@ -91,6 +91,9 @@ namespace orc_getchars.Tests
                 Assert.False(http.autodownload());
                 Assert.Equal(404, http.http_estate());
                 Assert.False(http.initurl("ftp://127.0.0.1/a"));
+                //域名先解析出IPv6地址时，还是用IPv4地址连接
+                Assert.True(http.initurl("http://localhost/"));
+                Assert.Equal("127.0.0.1", http.ip);
             }
         }
 

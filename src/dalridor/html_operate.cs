@@ -61,7 +61,7 @@ namespace dalridor
             {
                 return returnvalue;
             }
-            if ((((del_byte.Length == 1) && (del_byte[0] == 0x20)) && ((ben > 0) && (ben < (con.Length - 1)))) && ((((con[ben - 1] >= 0x61) && (con[ben - 1] <= 0x7a)) || ((con[ben - 1] >= 0x41) && (con[ben - 1] <= 90))) && (((con[ben + 1] >= 0x61) && (con[ben + 1] <= 0x7a)) || ((con[ben + 1] >= 0x41) && (con[ben + 1] <= 90)))))
+            if ((((del_byte.Length == 1) && (del_byte[0] == ' ')) && ((ben > 0) && (ben < (con.Length - 1)))) && ((((con[ben - 1] >= 'a') && (con[ben - 1] <= 'z')) || ((con[ben - 1] >= 'A') && (con[ben - 1] <= 'Z'))) && (((con[ben + 1] >= 'a') && (con[ben + 1] <= 'z')) || ((con[ben + 1] >= 'A') && (con[ben + 1] <= 'Z')))))
             {
                 return returnvalue;
             }
@@ -136,12 +136,12 @@ namespace dalridor
         public static ret_byteoperate bytes_catchimg(byte[] con, int ben, byte[] img_pre, byte[] img_parameter, byte[] parenturl)
         {
             string oldgeturl = "";
-            string s = Encoding.GetEncoding(0x3a8).GetString(img_pre);
-            int sqlten = s.IndexOf("&getonly_");
-            if (sqlten > 0)
+            string s = Encoding.GetEncoding(936).GetString(img_pre);
+            int getonlypos = s.IndexOf("&getonly_");
+            if (getonlypos > 0)
             {
-                oldgeturl = s.Substring(sqlten + 9, (s.Length - sqlten) - 9);
-                img_pre = Encoding.GetEncoding(0x3a8).GetBytes(s.Substring(0, sqlten));
+                oldgeturl = s.Substring(getonlypos + 9, (s.Length - getonlypos) - 9);
+                img_pre = Encoding.GetEncoding(936).GetBytes(s.Substring(0, getonlypos));
             }
             ret_byteoperate returnvalue = new ret_byteoperate();
             try
@@ -152,25 +152,25 @@ namespace dalridor
                 }
                 if (img_parameter == null)
                 {
-                    img_parameter = Encoding.GetEncoding(0x3a8).GetBytes("src");
+                    img_parameter = Encoding.GetEncoding(936).GetBytes("src");
                 }
                 if (img_parameter.Length == 0)
                 {
-                    img_parameter = Encoding.GetEncoding(0x3a8).GetBytes("src");
+                    img_parameter = Encoding.GetEncoding(936).GetBytes("src");
                 }
                 if (!belnelix_byte_function.byte_icmp(con, ben, img_pre, img_pre.Length))
                 {
                     return returnvalue;
                 }
-                int tmon = ben + img_pre.Length;
-                while (!belnelix_byte_function.byte_icmp(con, tmon, img_parameter, img_parameter.Length) || belnelix_byte_function.byte_if_char(con[tmon + img_parameter.Length]))
+                int seek = ben + img_pre.Length;
+                while (!belnelix_byte_function.byte_icmp(con, seek, img_parameter, img_parameter.Length) || belnelix_byte_function.byte_if_char(con[seek + img_parameter.Length]))
                 {
-                    if (belnelix_byte_function.byte_if_char(con[tmon]))
+                    if (belnelix_byte_function.byte_if_char(con[seek]))
                     {
-                        while (belnelix_byte_function.byte_if_char(con[tmon]))
+                        while (belnelix_byte_function.byte_if_char(con[seek]))
                         {
-                            tmon++;
-                            if (tmon >= con.Length)
+                            seek++;
+                            if (seek >= con.Length)
                             {
                                 return returnvalue;
                             }
@@ -178,176 +178,176 @@ namespace dalridor
                     }
                     else
                     {
-                        if (con[tmon] == 0x22)
+                        if (con[seek] == '"')
                         {
-                            int qwtwpk = tmon;
-                            int pktwqw = 0;
-                            tmon++;
-                            bool qptwpk = false;
-                            while (con[tmon] != 0x22)
+                            int quotestart = seek;
+                            int quotelen = 0;
+                            seek++;
+                            bool notquote = false;
+                            while (con[seek] != '"')
                             {
-                                if (con[tmon] == 0x3d)
+                                if (con[seek] == '=')
                                 {
-                                    tmon = qwtwpk;
-                                    qptwpk = true;
+                                    seek = quotestart;
+                                    notquote = true;
                                     break;
                                 }
-                                tmon++;
-                                pktwqw++;
-                                if ((tmon >= con.Length) || (pktwqw > 100))
+                                seek++;
+                                quotelen++;
+                                if ((seek >= con.Length) || (quotelen > 100))
                                 {
-                                    tmon = qwtwpk;
-                                    qptwpk = true;
+                                    seek = quotestart;
+                                    notquote = true;
                                     break;
                                 }
                             }
-                            if (!qptwpk)
+                            if (!notquote)
                             {
-                                tmon++;
-                                if (tmon >= con.Length)
+                                seek++;
+                                if (seek >= con.Length)
                                 {
                                     return returnvalue;
                                 }
                                 continue;
                             }
                         }
-                        if (con[tmon] == 40)
+                        if (con[seek] == '(')
                         {
-                            int htweb = tmon;
-                            int qptj = 0;
-                            while (con[tmon] != 0x29)
+                            int bracketstart = seek;
+                            int bracketlen = 0;
+                            while (con[seek] != ')')
                             {
-                                tmon++;
-                                qptj++;
-                                if ((tmon >= con.Length) || (qptj > 0x100))
+                                seek++;
+                                bracketlen++;
+                                if ((seek >= con.Length) || (bracketlen > 0x100))
                                 {
-                                    tmon = htweb;
+                                    seek = bracketstart;
                                     break;
                                 }
                             }
                         }
-                        if (con[tmon] == 60)
+                        if (con[seek] == '<')
                         {
-                            int qwp = tmon;
-                            int oip = 0;
-                            while (con[tmon] != 0x3e)
+                            int tagstart = seek;
+                            int taglen = 0;
+                            while (con[seek] != '>')
                             {
-                                tmon++;
-                                oip++;
-                                if ((tmon >= con.Length) || (oip > 100))
+                                seek++;
+                                taglen++;
+                                if ((seek >= con.Length) || (taglen > 100))
                                 {
-                                    tmon = qwp;
+                                    seek = tagstart;
                                     break;
                                 }
                             }
-                            if (oip <= 100)
+                            if (taglen <= 100)
                             {
-                                tmon++;
-                                if (tmon >= con.Length)
+                                seek++;
+                                if (seek >= con.Length)
                                 {
                                     return returnvalue;
                                 }
                                 continue;
                             }
                         }
-                        if (con[tmon] == 0x3e)
+                        if (con[seek] == '>')
                         {
                             return returnvalue;
                         }
-                        tmon++;
-                        if (tmon >= con.Length)
+                        seek++;
+                        if (seek >= con.Length)
                         {
                             return returnvalue;
                         }
                     }
                 }
-                tmon += img_parameter.Length;
-                while (con[tmon] != 0x3d)
+                seek += img_parameter.Length;
+                while (con[seek] != '=')
                 {
-                    if (con[tmon] == 0x3e)
+                    if (con[seek] == '>')
                     {
                         return returnvalue;
                     }
-                    tmon++;
-                    if (tmon >= con.Length)
-                    {
-                        return returnvalue;
-                    }
-                }
-                tmon++;
-                while (con[tmon] == 0x20)
-                {
-                    tmon++;
-                    if (tmon >= con.Length)
+                    seek++;
+                    if (seek >= con.Length)
                     {
                         return returnvalue;
                     }
                 }
-                if ((con[tmon] == 0x22) || (con[tmon] == 0x27))
+                seek++;
+                while (con[seek] == ' ')
                 {
-                    tmon++;
-                    if (tmon >= con.Length)
+                    seek++;
+                    if (seek >= con.Length)
                     {
                         return returnvalue;
                     }
                 }
-                while (con[tmon] == 0x20)
+                if ((con[seek] == '"') || (con[seek] == '\''))
                 {
-                    tmon++;
-                    if (tmon >= con.Length)
+                    seek++;
+                    if (seek >= con.Length)
                     {
                         return returnvalue;
                     }
                 }
-                int start = tmon;
-                while ((((con[tmon] != 0x22) && (con[tmon] != 0x27)) && ((con[tmon] != 0x3e) && (con[tmon] != 0x20))) && (con[tmon] != 13))
+                while (con[seek] == ' ')
                 {
-                    tmon++;
-                    if (tmon >= con.Length)
+                    seek++;
+                    if (seek >= con.Length)
                     {
                         return returnvalue;
                     }
                 }
-                int end = tmon;
-                while (con[tmon] != 0x3e)
+                int start = seek;
+                while ((((con[seek] != '"') && (con[seek] != '\'')) && ((con[seek] != '>') && (con[seek] != ' '))) && (con[seek] != '\r'))
                 {
-                    if (con[tmon] == 40)
+                    seek++;
+                    if (seek >= con.Length)
                     {
-                        int qwtwpk = tmon;
-                        int pktwqw = 0;
-                        while (con[tmon] != 0x29)
+                        return returnvalue;
+                    }
+                }
+                int end = seek;
+                while (con[seek] != '>')
+                {
+                    if (con[seek] == '(')
+                    {
+                        int bracketstart = seek;
+                        int bracketlen = 0;
+                        while (con[seek] != ')')
                         {
-                            tmon++;
-                            pktwqw++;
-                            if ((tmon >= con.Length) || (pktwqw > 0x100))
+                            seek++;
+                            bracketlen++;
+                            if ((seek >= con.Length) || (bracketlen > 0x100))
                             {
-                                tmon = qwtwpk;
+                                seek = bracketstart;
                                 break;
                             }
                         }
                     }
-                    if (con[tmon] == 60)
+                    if (con[seek] == '<')
                     {
-                        int htweb = tmon;
-                        int qptj = 0;
-                        while (con[tmon] != 0x3e)
+                        int tagstart = seek;
+                        int taglen = 0;
+                        while (con[seek] != '>')
                         {
-                            tmon++;
-                            qptj++;
-                            if ((tmon >= con.Length) || (qptj > 0x100))
+                            seek++;
+                            taglen++;
+                            if ((seek >= con.Length) || (taglen > 0x100))
                             {
-                                tmon = htweb;
+                                seek = tagstart;
                                 break;
                             }
                         }
                     }
-                    tmon++;
-                    if (tmon >= con.Length)
+                    seek++;
+                    if (seek >= con.Length)
                     {
                         return returnvalue;
                     }
                 }
-                returnvalue.con_offset = tmon + 1;
+                returnvalue.con_offset = seek + 1;
                 if (end == start)
                 {
                     return returnvalue;
@@ -356,14 +356,14 @@ namespace dalridor
                 belnelix_byte_function.byte_upblankcopy(con, start, end, imageurl);
                 for (int i = 0; i < imageurl.Length; i++)
                 {
-                    if (imageurl[i] == 0x5c)
+                    if (imageurl[i] == '\\')
                     {
-                        imageurl[i] = 0x2f;
+                        imageurl[i] = (byte)'/';
                     }
-                    if (((imageurl[i] == 0x3a) && ((i + 1) < imageurl.Length)) && ((imageurl[i - 1] != 80) && (imageurl[i - 1] != 0x70)))
+                    if (((imageurl[i] == ':') && ((i + 1) < imageurl.Length)) && ((imageurl[i - 1] != 'P') && (imageurl[i - 1] != 'p')))
                     {
-                        int fortiway = belnelix_byte_function.bytetoint(imageurl, i + 1);
-                        if ((fortiway == 0) || (fortiway > 0x2710))
+                        int port = belnelix_byte_function.bytetoint(imageurl, i + 1);
+                        if ((port == 0) || (port > 10000))
                         {
                             return returnvalue;
                         }
@@ -374,7 +374,7 @@ namespace dalridor
                 {
                     return returnvalue;
                 }
-                string istr = Encoding.GetEncoding(0x3a8).GetString(result0);
+                string istr = Encoding.GetEncoding(936).GetString(result0);
                 if (oldgeturl != "")
                 {
                     if (istr.IndexOf(oldgeturl) == -1)
@@ -383,7 +383,7 @@ namespace dalridor
                     }
                 }
                 String str1 = "<img src=\"" + istr + "\" /><br/>";
-                returnvalue.result = Encoding.GetEncoding(0x3a8).GetBytes(str1);
+                returnvalue.result = Encoding.GetEncoding(936).GetBytes(str1);
                 returnvalue.ret = 1;
                 return returnvalue;
             }
@@ -396,139 +396,139 @@ namespace dalridor
         public static ret_byteoperate bytes_dellink(byte[] con, int ben)
         {
             ret_byteoperate returnvalue = new ret_byteoperate();
-            byte[] A = Encoding.GetEncoding(0x3a8).GetBytes("<a");
-            if (!belnelix_byte_function.byte_icmp(con, ben, A, A.Length))
+            byte[] starttag = Encoding.GetEncoding(936).GetBytes("<a");
+            if (!belnelix_byte_function.byte_icmp(con, ben, starttag, starttag.Length))
             {
                 return returnvalue;
             }
-            byte[] B = Encoding.GetEncoding(0x3a8).GetBytes("href");
-            int C = ben + A.Length;
-            while (!belnelix_byte_function.byte_icmp(con, C, B, B.Length))
+            byte[] attrname = Encoding.GetEncoding(936).GetBytes("href");
+            int position = ben + starttag.Length;
+            while (!belnelix_byte_function.byte_icmp(con, position, attrname, attrname.Length))
             {
-                if (con[C] == 40)
+                if (con[position] == '(')
                 {
-                    while (con[C] != 0x29)
+                    while (con[position] != ')')
                     {
-                        C++;
-                        if (C >= con.Length)
+                        position++;
+                        if (position >= con.Length)
                         {
                             return returnvalue;
                         }
                     }
                 }
-                if (con[C] == 0x3e)
+                if (con[position] == '>')
                 {
                     return returnvalue;
                 }
-                C++;
-                if (C >= con.Length)
-                {
-                    return returnvalue;
-                }
-            }
-            C += B.Length;
-            while (con[C] != 0x3d)
-            {
-                if (con[C] == 0x3e)
-                {
-                    return returnvalue;
-                }
-                C++;
-                if (C >= con.Length)
+                position++;
+                if (position >= con.Length)
                 {
                     return returnvalue;
                 }
             }
-            C++;
-            while (con[C] == 0x20)
+            position += attrname.Length;
+            while (con[position] != '=')
             {
-                C++;
-                if (C >= con.Length)
+                if (con[position] == '>')
+                {
+                    return returnvalue;
+                }
+                position++;
+                if (position >= con.Length)
                 {
                     return returnvalue;
                 }
             }
-            if ((con[C] == 0x22) || (con[C] == 0x27))
+            position++;
+            while (con[position] == ' ')
             {
-                C++;
-                if (C >= con.Length)
+                position++;
+                if (position >= con.Length)
                 {
                     return returnvalue;
                 }
             }
-            while (con[C] == 0x20)
+            if ((con[position] == '"') || (con[position] == '\''))
             {
-                C++;
-                if (C >= con.Length)
+                position++;
+                if (position >= con.Length)
                 {
                     return returnvalue;
                 }
             }
-            while ((con[C] != 0x22) && (con[C] != 0x27) && (con[C] != 0x3e) && (con[C] != 0x20))
+            while (con[position] == ' ')
             {
-                C++;
-                if (C >= con.Length)
+                position++;
+                if (position >= con.Length)
                 {
                     return returnvalue;
                 }
             }
-            while (con[C] != 0x3e)
+            while ((con[position] != '"') && (con[position] != '\'') && (con[position] != '>') && (con[position] != ' '))
             {
-                if (con[C] == 40)
+                position++;
+                if (position >= con.Length)
                 {
-                    while (con[C] != 0x29)
+                    return returnvalue;
+                }
+            }
+            while (con[position] != '>')
+            {
+                if (con[position] == '(')
+                {
+                    while (con[position] != ')')
                     {
-                        C++;
-                        if (C >= con.Length)
+                        position++;
+                        if (position >= con.Length)
                         {
                             return returnvalue;
                         }
                     }
                 }
-                C++;
-                if (C >= con.Length)
+                position++;
+                if (position >= con.Length)
                 {
                     return returnvalue;
                 }
             }
-            C++;
+            position++;
             int count = 0;
-            byte[] end = Encoding.GetEncoding(0x3a8).GetBytes("</a>");
-            if (C >= con.Length)
+            byte[] end = Encoding.GetEncoding(936).GetBytes("</a>");
+            if (position >= con.Length)
             {
                 return returnvalue;
             }
-            while (!belnelix_byte_function.byte_icmp(con, C, end, end.Length))
+            while (!belnelix_byte_function.byte_icmp(con, position, end, end.Length))
             {
-                if (belnelix_byte_function.byte_icmp(con, C, Encoding.GetEncoding(0x3a8).GetBytes("<a"), 2))
+                if (belnelix_byte_function.byte_icmp(con, position, Encoding.GetEncoding(936).GetBytes("<a"), 2))
                 {
                     return returnvalue;
                 }
-                if (belnelix_byte_function.byte_icmp(con, C, Encoding.GetEncoding(0x3a8).GetBytes("<img"), 4))
+                if (belnelix_byte_function.byte_icmp(con, position, Encoding.GetEncoding(936).GetBytes("<img"), 4))
                 {
                     return returnvalue;
                 }
-                if (con[C] == 60)
+                if (con[position] == '<')
                 {
-                    while (con[C] != 0x3e)
+                    while (con[position] != '>')
                     {
-                        C++;
-                        if (C >= con.Length)
+                        position++;
+                        if (position >= con.Length)
                         {
                             return returnvalue;
                         }
                     }
                 }
-                if (con[C] <= 0x80)
+                if (con[position] <= 0x80)
                 {
-                    C++;
+                    position++;
                 }
                 else
                 {
-                    C += 2;
+                    position += 2;
                     count++;
                 }
-                if (C >= con.Length)
+                if (position >= con.Length)
                 {
                     return returnvalue;
                 }
@@ -536,7 +536,7 @@ namespace dalridor
             if (count > 4)
             {
                 returnvalue.ret = 1;
-                returnvalue.con_offset = C + 4;
+                returnvalue.con_offset = position + 4;
             }
             else
             {
@@ -552,9 +552,9 @@ namespace dalridor
             returnvalue.con_offset = con.Length;
             catchurllist cac = new catchurllist();
             cac.catchurl(con, parenturl);
-            StringBuilder istr = new StringBuilder(0x400);
+            StringBuilder istr = new StringBuilder(1024);
             bool check = true;
-            string str = Encoding.GetEncoding(0x3a8).GetString(Regexstr);
+            string str = Encoding.GetEncoding(936).GetString(Regexstr);
             if (str.Length == 0)
             {
                 check = false;
@@ -576,13 +576,13 @@ namespace dalridor
                 }
                 istr.AppendFormat("<a href=\"{0}\">{1}</a>", i.showurl(), i.showlabel());
             }
-            returnvalue.result = Encoding.GetEncoding(0x3a8).GetBytes(istr.ToString());
+            returnvalue.result = Encoding.GetEncoding(936).GetBytes(istr.ToString());
             return returnvalue;
         }
 
         public static byte[] bytes_addhttp(byte[] url, byte[] parent)
         {
-            url = belnelix_byte_function.bytes_repalce(url, Encoding.GetEncoding(0x3a8).GetBytes("&amp;"), Encoding.GetEncoding(0x3a8).GetBytes("&"));
+            url = belnelix_byte_function.bytes_repalce(url, Encoding.GetEncoding(936).GetBytes("&amp;"), Encoding.GetEncoding(936).GetBytes("&"));
             byte[] returnvalue = null;
             if ((url == null) || (parent == null))
             {
@@ -592,86 +592,86 @@ namespace dalridor
             {
                 return returnvalue;
             }
-            int ststep = -1;
-            byte[] http = Encoding.GetEncoding(0x3a8).GetBytes("http");
-            int kkin = 0;
+            int upstep = -1;
+            byte[] http = Encoding.GetEncoding(936).GetBytes("http");
+            int urlstart = 0;
             if (belnelix_byte_function.byte_icmp(url, http, http.Length))
             {
-                ststep = -1;
+                upstep = -1;
             }
-            else if (belnelix_byte_function.bytes_findnum(parent, 0x2f) < 2)
+            else if (belnelix_byte_function.bytes_findnum(parent, (byte)'/') < 2)
             {
-                ststep = -1;
+                upstep = -1;
             }
             else
             {
-                ststep = 0;
-                int jkjk = 0;
-                while ((url[kkin] == 0x2e) || (url[kkin] == 0x2f))
+                upstep = 0;
+                int dotnum = 0;
+                while ((url[urlstart] == '.') || (url[urlstart] == '/'))
                 {
-                    if (url[kkin] == 0x2e)
+                    if (url[urlstart] == '.')
                     {
-                        jkjk++;
+                        dotnum++;
                     }
-                    else if (url[kkin] == 0x2f)
+                    else if (url[urlstart] == '/')
                     {
-                        if (2 == jkjk)
+                        if (2 == dotnum)
                         {
-                            ststep++;
-                            jkjk = 0;
+                            upstep++;
+                            dotnum = 0;
                         }
-                        else if (0 == jkjk)
+                        else if (0 == dotnum)
                         {
-                            ststep = 10;
+                            upstep = 10;
                         }
                         else
                         {
-                            jkjk = 0;
+                            dotnum = 0;
                         }
                     }
-                    kkin++;
-                    if (kkin == url.Length)
+                    urlstart++;
+                    if (urlstart == url.Length)
                     {
                         break;
                     }
                 }
             }
-            if (ststep == -1)
+            if (upstep == -1)
             {
                 returnvalue = new byte[url.Length];
                 Array.Copy(url, returnvalue, url.Length);
             }
-            else if (url[0] == 0x3f)
+            else if (url[0] == '?')
             {
-                int khdip = belnelix_byte_function.bytes_findbyte(parent, 0x3f, 1);
-                if (khdip == -1)
+                int querypos = belnelix_byte_function.bytes_findbyte(parent, (byte)'?', 1);
+                if (querypos == -1)
                 {
-                    khdip = parent.Length;
+                    querypos = parent.Length;
                 }
-                returnvalue = new byte[(khdip + url.Length) - kkin];
-                Array.Copy(parent, returnvalue, khdip);
-                Array.Copy(url, kkin, returnvalue, khdip, url.Length - kkin);
+                returnvalue = new byte[(querypos + url.Length) - urlstart];
+                Array.Copy(parent, returnvalue, querypos);
+                Array.Copy(url, urlstart, returnvalue, querypos, url.Length - urlstart);
             }
             else
             {
-                int kkdip = parent.Length;
-                if (belnelix_byte_function.bytes_findnum(parent, 0x2f) > 2)
+                int cutpos = parent.Length;
+                if (belnelix_byte_function.bytes_findnum(parent, (byte)'/') > 2)
                 {
-                    int qwkk = belnelix_byte_function.bytes_findnum(parent, 0x2f) - ststep;
-                    if (qwkk <= 2)
+                    int slashnum = belnelix_byte_function.bytes_findnum(parent, (byte)'/') - upstep;
+                    if (slashnum <= 2)
                     {
-                        qwkk = 3;
+                        slashnum = 3;
                     }
-                    kkdip = belnelix_byte_function.bytes_findbyte(parent, 0x2f, qwkk);
-                    if (kkdip == -1)
+                    cutpos = belnelix_byte_function.bytes_findbyte(parent, (byte)'/', slashnum);
+                    if (cutpos == -1)
                     {
-                        kkdip = parent.Length;
+                        cutpos = parent.Length;
                     }
                 }
-                returnvalue = new byte[((kkdip + url.Length) - kkin) + 1];
-                Array.Copy(parent, returnvalue, kkdip);
-                returnvalue[kkdip] = 0x2f;
-                Array.Copy(url, kkin, returnvalue, kkdip + 1, url.Length - kkin);
+                returnvalue = new byte[((cutpos + url.Length) - urlstart) + 1];
+                Array.Copy(parent, returnvalue, cutpos);
+                returnvalue[cutpos] = (byte)'/';
+                Array.Copy(url, urlstart, returnvalue, cutpos + 1, url.Length - urlstart);
             }
             return returnvalue;
         }
@@ -688,11 +688,11 @@ namespace dalridor
                 byte[] tianjiaafh = Encoding.ASCII.GetBytes("</a>");
                 for (int i = 0; i < len; i++)
                 {
-                    if (con[i] == 0x3c)
+                    if (con[i] == '<')
                     {
                         for (int moveonnext = i; moveonnext < len; moveonnext++)
                         {
-                            if (con[moveonnext] == 0x3e)
+                            if (con[moveonnext] == '>')
                             {
                                 i = moveonnext;
                                 break;
@@ -715,11 +715,11 @@ namespace dalridor
                                     break;
                                 }
                             }
-                            if (con[i + 1] != 0x61)
+                            if (con[i + 1] != 'a')
                             {
                                 continue;
                             }
-                            if (con[i + 2] != 0x20)
+                            if (con[i + 2] != ' ')
                             {
                                 continue;
                             }
@@ -800,7 +800,7 @@ namespace dalridor
                                     int qw = ((con[i] - 0xb0) * 0x60) + (con[i + 1] - 160);
                                     int bt = qw >> 3;
                                     int ew = qw % 8;
-                                    ew = ((int) 1) << ew;
+                                    ew = 1 << ew;
                                     result[bt] = (byte) (result[bt] | ew);
                                 }
                             }
@@ -834,7 +834,7 @@ namespace dalridor
                             for (int j = 7; j >= 0; j--)
                             {
                                 int pp = -1;
-                                int k = (int) Math.Pow(2.0, (double) j);
+                                int k = (int) Math.Pow(2.0, j);
                                 if (kk >= k)
                                 {
                                     pp = j;

@@ -89,13 +89,13 @@ namespace dalridor
 
         public void addcatchrule()
         {
-            operate_single single2 = new operate_single(0x80, Encoding.GetEncoding(0x3a8).GetBytes("<截取开始>"), Encoding.GetEncoding(0x3a8).GetBytes("</截取结束>"));
+            operate_single single2 = new operate_single(0x80, Encoding.GetEncoding(936).GetBytes("<截取开始>"), Encoding.GetEncoding(936).GetBytes("</截取结束>"));
             this.catchrule.add_operate(single2);
         }
 
         public void adddealwithrule()
         {
-            operate_single single2 = new operate_single(1, Encoding.GetEncoding(0x3a8).GetBytes("<处理开始>"), Encoding.GetEncoding(0x3a8).GetBytes("</处理结束>"));
+            operate_single single2 = new operate_single(1, Encoding.GetEncoding(936).GetBytes("<处理开始>"), Encoding.GetEncoding(936).GetBytes("</处理结束>"));
             this.dealwithrule.add_operate(single2);
         }
 
@@ -124,7 +124,7 @@ namespace dalridor
             belnelix_classsave_function function = new belnelix_classsave_function();
             function.addsingle("catchrule", this.catchrule.madetobyte());
             function.addsingle("dealwithrule", this.dealwithrule.madetobyte());
-            function.addsingle("sign", Encoding.GetEncoding(0x3a8).GetBytes(this.sign));
+            function.addsingle("sign", Encoding.GetEncoding(936).GetBytes(this.sign));
             function.addsingle("maxlen", BitConverter.GetBytes(this.maxlen));
             function.addsingle("minlen", BitConverter.GetBytes(this.minlen));
             return function.makebyte();
@@ -183,7 +183,7 @@ namespace dalridor
             }
             else
             {
-                this.sign = Encoding.GetEncoding(0x3a8).GetString(function.savelist[num].con);
+                this.sign = Encoding.GetEncoding(936).GetString(function.savelist[num].con);
             }
             return flag;
         }
@@ -199,7 +199,7 @@ namespace dalridor
             int num = 0;
             foreach (char ch in con)
             {
-                if (ch > '\x007f')
+                if (ch > 127)
                 {
                     num++;
                 }
@@ -235,33 +235,33 @@ namespace dalridor
 
         public void addbingurl(string url)
         {
-            foreach (catchsinglecon catchsinglecon in this.catchlist)
+            foreach (catchsinglecon catchcon in this.catchlist)
             {
-                catchsinglecon.addbingingurl(url);
+                catchcon.addbingingurl(url);
             }
         }
 
         public void showbingurl()
         {
             this.bingurllists.list.Clear();
-            foreach (catchsinglecon catchsinglecon in this.catchlist)
+            foreach (catchsinglecon catchcon in this.catchlist)
             {
-                catchsinglecon.showbingurl(this.bingurllists);
+                catchcon.showbingurl(this.bingurllists);
             }
         }
 
         public void addcatchlist()
         {
             catchsinglecon item = new catchsinglecon("默认");
-            operate_single single2 = new operate_single(1, Encoding.GetEncoding(0x3a8).GetBytes("<"), Encoding.GetEncoding(0x3a8).GetBytes(">"));
+            operate_single single2 = new operate_single(1, Encoding.GetEncoding(936).GetBytes("<"), Encoding.GetEncoding(936).GetBytes(">"));
             item.dealwithrule.add_operate(single2);
-            single2 = new operate_single(1, Encoding.GetEncoding(0x3a8).GetBytes("<!--"), Encoding.GetEncoding(0x3a8).GetBytes("-->"));
+            single2 = new operate_single(1, Encoding.GetEncoding(936).GetBytes("<!--"), Encoding.GetEncoding(936).GetBytes("-->"));
             item.dealwithrule.add_operate(single2);
-            single2 = new operate_single(1, Encoding.GetEncoding(0x3a8).GetBytes("<option"), Encoding.GetEncoding(0x3a8).GetBytes("</option>"));
+            single2 = new operate_single(1, Encoding.GetEncoding(936).GetBytes("<option"), Encoding.GetEncoding(936).GetBytes("</option>"));
             item.dealwithrule.add_operate(single2);
-            single2 = new operate_single(1, Encoding.GetEncoding(0x3a8).GetBytes("<style"), Encoding.GetEncoding(0x3a8).GetBytes("</style>"));
+            single2 = new operate_single(1, Encoding.GetEncoding(936).GetBytes("<style"), Encoding.GetEncoding(936).GetBytes("</style>"));
             item.dealwithrule.add_operate(single2);
-            single2 = new operate_single(1, Encoding.GetEncoding(0x3a8).GetBytes("<script"), Encoding.GetEncoding(0x3a8).GetBytes("</script>"));
+            single2 = new operate_single(1, Encoding.GetEncoding(936).GetBytes("<script"), Encoding.GetEncoding(936).GetBytes("</script>"));
             item.dealwithrule.add_operate(single2);
             item.addcatchrule();
             this.catchlist.Add(item);
@@ -275,12 +275,12 @@ namespace dalridor
                 function.addsingle("catchlist", this.catchlist[i].madetobyte());
             }
             function.addsingle("char_utf8", BitConverter.GetBytes(this.char_utf8));
-            function.addsingle("rulename", Encoding.GetEncoding(0x3a8).GetBytes(this.rulename));
-            function.addsingle("inherit", Encoding.GetEncoding(0x3a8).GetBytes(this.inherit));
+            function.addsingle("rulename", Encoding.GetEncoding(936).GetBytes(this.rulename));
+            function.addsingle("inherit", Encoding.GetEncoding(936).GetBytes(this.inherit));
             function.addsingle("multirun", BitConverter.GetBytes(this.multirun));
             function.addsingle("multigather", this.multigather.madetobyte());
-            function.addsingle("exampleurl", Encoding.GetEncoding(0x3a8).GetBytes(this.exampleurl));
-            function.addsingle("lastupdatetime", Encoding.GetEncoding(0x3a8).GetBytes(this.lastupdatetime));
+            function.addsingle("exampleurl", Encoding.GetEncoding(936).GetBytes(this.exampleurl));
+            function.addsingle("lastupdatetime", Encoding.GetEncoding(936).GetBytes(this.lastupdatetime));
             return function.makebyte();
         }
 
@@ -307,7 +307,7 @@ namespace dalridor
             }
             if (this.char_utf8 == 0)
             {
-                str = Encoding.GetEncoding(0x3a8).GetString(content);
+                str = Encoding.GetEncoding(936).GetString(content);
             }
             else if (this.char_utf8 == 1)
             {
@@ -317,7 +317,7 @@ namespace dalridor
                 }
                 else
                 {
-                    str = Encoding.GetEncoding(0x3a8).GetString(content);
+                    str = Encoding.GetEncoding(936).GetString(content);
                 }
             }
             else if (this.char_utf8 == 2)
@@ -330,7 +330,7 @@ namespace dalridor
                 }
                 else
                 {
-                    str = Encoding.GetEncoding(0x3a8).GetString(content);
+                    str = Encoding.GetEncoding(936).GetString(content);
                 }
             }
             else
@@ -345,14 +345,14 @@ namespace dalridor
                 Array.Copy(parenturl, buffer, parenturl.Length);
             }
             bool flag = true;
-            foreach (catchsinglecon catchsinglecon in this.catchlist)
+            foreach (catchsinglecon catchcon in this.catchlist)
             {
-                int num2 = catchsinglecon.catchanddealwith(str, ben, buffer, this.ifchangetime);
+                int num2 = catchcon.catchanddealwith(str, ben, buffer, this.ifchangetime);
                 if (num2 > 0)
                 {
                     ben = num2;
                 }
-                if (!catchsinglecon.checkresult)
+                if (!catchcon.checkresult)
                 {
                     flag = false;
                 }
@@ -369,7 +369,7 @@ namespace dalridor
             }
             if (this.char_utf8 == 0)
             {
-                str = Encoding.GetEncoding(0x3a8).GetString(content);
+                str = Encoding.GetEncoding(936).GetString(content);
             }
             else if (this.char_utf8 == 1)
             {
@@ -379,7 +379,7 @@ namespace dalridor
                 }
                 else
                 {
-                    str = Encoding.GetEncoding(0x3a8).GetString(content);
+                    str = Encoding.GetEncoding(936).GetString(content);
                 }
             }
             else if (this.char_utf8 == 2)
@@ -392,7 +392,7 @@ namespace dalridor
                 }
                 else
                 {
-                    str = Encoding.GetEncoding(0x3a8).GetString(content);
+                    str = Encoding.GetEncoding(936).GetString(content);
                 }
             }
             else
@@ -425,16 +425,16 @@ namespace dalridor
             if (buffer == null)
             {
                 this.httpdown.initurl(url);
-                bool flag = false;
+                bool downloaded = false;
                 for (int i = 0; i < 2; i++)
                 {
-                    flag = this.httpdown.autodownload();
-                    if (flag)
+                    downloaded = this.httpdown.autodownload();
+                    if (downloaded)
                     {
                         break;
                     }
                 }
-                if (flag)
+                if (downloaded)
                 {
                     this.htmltemp.add(url, this.httpdown.sourceurl, this.httpdown.htmlcontent, this.httpdown.htmlcontent.Length);
                     url = this.httpdown.sourceurl;
@@ -446,33 +446,33 @@ namespace dalridor
                 buffer = this.httpdown.htmlcontent;
             }
             catchnum = 1;
-            bool flag2 = true;
-            flag2 = this.getcontent(buffer, Encoding.GetEncoding(0x3a8).GetBytes(url));
-            bool flag3 = true;
-            int num2 = 0;
+            bool success = true;
+            success = this.getcontent(buffer, Encoding.GetEncoding(936).GetBytes(url));
+            bool nextpage = true;
+            int circlenum = 0;
             this.urlhash.addurl(url);
-            while (flag3 && flag2)
+            while (nextpage && success)
             {
-                flag3 = false;
+                nextpage = false;
                 if ((this.multirun == 1) && multi)
                 {
-                    ret_stringoperate operate = this.getmultiurl(buffer, Encoding.GetEncoding(0x3a8).GetBytes(url), num2);
+                    ret_stringoperate operate = this.getmultiurl(buffer, Encoding.GetEncoding(936).GetBytes(url), circlenum);
                     if (operate.ret < 0)
                     {
                         return false;
                     }
                     if (operate.ret == 2)
                     {
-                        flag3 = true;
+                        nextpage = true;
                     }
                     if ((operate.ret == 0) || (operate.result.Length == 0))
                     {
-                        return flag2;
+                        return success;
                     }
                     char[] separator = new char[] { '\t' };
                     foreach (string str in operate.result.Split(separator))
                     {
-                        if (!this.urlhash.checkurl(str) && flag2)
+                        if (!this.urlhash.checkurl(str) && success)
                         {
                             this.urlhash.addurl(str);
                             url = str;
@@ -480,7 +480,7 @@ namespace dalridor
                             if (buffer == null)
                             {
                                 this.httpdown.initurl(str);
-                                if (flag2 && this.httpdown.autodownload())
+                                if (success && this.httpdown.autodownload())
                                 {
                                     this.htmltemp.add(str, this.httpdown.sourceurl, this.httpdown.htmlcontent, this.httpdown.htmlcontent.Length);
                                     url = this.httpdown.sourceurl;
@@ -488,21 +488,21 @@ namespace dalridor
                                 else
                                 {
                                     this.htmltemp.add(str, "", null, 0);
-                                    if (!flag3)
+                                    if (!nextpage)
                                     {
-                                        flag2 = false;
+                                        success = false;
                                     }
                                 }
                                 buffer = this.httpdown.htmlcontent;
                             }
-                            if (!this.getcontentaddresult(buffer, Encoding.GetEncoding(0x3a8).GetBytes(str)))
+                            if (!this.getcontentaddresult(buffer, Encoding.GetEncoding(936).GetBytes(str)))
                             {
-                                if (flag3)
+                                if (nextpage)
                                 {
-                                    return flag2;
+                                    return success;
                                 }
                                 catchnum++;
-                                flag2 = false;
+                                success = false;
                             }
                             else
                             {
@@ -511,21 +511,21 @@ namespace dalridor
                         }
                         else
                         {
-                            return flag2;
+                            return success;
                         }
                     }
-                    num2++;
-                    if (num2 > 100)
+                    circlenum++;
+                    if (circlenum > 100)
                     {
                         break;
                     }
                 }
                 else
                 {
-                    return flag2;
+                    return success;
                 }
             }
-            return flag2;
+            return success;
         }
 
         public ret_stringoperate getmultiurl(byte[] content, byte[] parent, int circlenum)
@@ -538,7 +538,7 @@ namespace dalridor
             }
             if (this.char_utf8 == 0)
             {
-                con = Encoding.GetEncoding(0x3a8).GetString(content);
+                con = Encoding.GetEncoding(936).GetString(content);
             }
             else if (this.char_utf8 == 1)
             {
@@ -548,7 +548,7 @@ namespace dalridor
                 }
                 else
                 {
-                    con = Encoding.GetEncoding(0x3a8).GetString(content);
+                    con = Encoding.GetEncoding(936).GetString(content);
                 }
             }
             else if (this.char_utf8 == 2)
@@ -561,7 +561,7 @@ namespace dalridor
                 }
                 else
                 {
-                    con = Encoding.GetEncoding(0x3a8).GetString(content);
+                    con = Encoding.GetEncoding(936).GetString(content);
                 }
             }
             else
@@ -638,7 +638,7 @@ namespace dalridor
             }
             else
             {
-                this.rulename = Encoding.GetEncoding(0x3a8).GetString(function.savelist[num2].con);
+                this.rulename = Encoding.GetEncoding(936).GetString(function.savelist[num2].con);
             }
             num2 = function.find("inherit", 0);
             if (num2 == -1)
@@ -647,7 +647,7 @@ namespace dalridor
             }
             else
             {
-                this.inherit = Encoding.GetEncoding(0x3a8).GetString(function.savelist[num2].con);
+                this.inherit = Encoding.GetEncoding(936).GetString(function.savelist[num2].con);
             }
             num2 = function.find("multirun", 0);
             if (num2 == -1)
@@ -674,7 +674,7 @@ namespace dalridor
             }
             else
             {
-                this.exampleurl = Encoding.GetEncoding(0x3a8).GetString(function.savelist[num2].con);
+                this.exampleurl = Encoding.GetEncoding(936).GetString(function.savelist[num2].con);
             }
             num2 = function.find("lastupdatetime", 0);
             if (num2 == -1)
@@ -683,7 +683,7 @@ namespace dalridor
             }
             else
             {
-                this.lastupdatetime = Encoding.GetEncoding(0x3a8).GetString(function.savelist[num2].con);
+                this.lastupdatetime = Encoding.GetEncoding(936).GetString(function.savelist[num2].con);
             }
         }
 
@@ -702,11 +702,11 @@ namespace dalridor
 
         public catchsinglecon showcatchlist(string sign)
         {
-            foreach (catchsinglecon catchsinglecon in this.catchlist)
+            foreach (catchsinglecon catchcon in this.catchlist)
             {
-                if (catchsinglecon.sign.Equals(sign))
+                if (catchcon.sign.Equals(sign))
                 {
-                    return catchsinglecon;
+                    return catchcon;
                 }
             }
             return null;
@@ -753,7 +753,7 @@ namespace dalridor
             }
             else
             {
-                this.url = Encoding.GetEncoding(0x3a8).GetString(function.savelist[num].con);
+                this.url = Encoding.GetEncoding(936).GetString(function.savelist[num].con);
             }
             num = function.find("realurl", 0);
             if (num == -1)
@@ -763,7 +763,7 @@ namespace dalridor
             }
             else
             {
-                this.realurl = Encoding.GetEncoding(0x3a8).GetString(function.savelist[num].con);
+                this.realurl = Encoding.GetEncoding(936).GetString(function.savelist[num].con);
             }
             num = function.find("content", 0);
             if (num == -1)
@@ -792,8 +792,8 @@ namespace dalridor
         public byte[] madetobyte()
         {
             belnelix_classsave_function function = new belnelix_classsave_function();
-            function.addsingle("url", Encoding.GetEncoding(0x3a8).GetBytes(this.url));
-            function.addsingle("realurl", Encoding.GetEncoding(0x3a8).GetBytes(this.realurl));
+            function.addsingle("url", Encoding.GetEncoding(936).GetBytes(this.url));
+            function.addsingle("realurl", Encoding.GetEncoding(936).GetBytes(this.realurl));
             function.addsingle("content", this.content);
             function.addsingle("contentlen", BitConverter.GetBytes(this.contentlen));
             return function.makebyte();
@@ -905,7 +905,7 @@ namespace dalridor
             }
             else
             {
-                this.url = Encoding.GetEncoding(0x3a8).GetString(function.savelist[num].con);
+                this.url = Encoding.GetEncoding(936).GetString(function.savelist[num].con);
             }
             num = function.find("content", 0);
             if (num == -1)
@@ -934,7 +934,7 @@ namespace dalridor
         {
             belnelix_classsave_function function = new belnelix_classsave_function();
             function.addsingle("content", this.content.madetobyte());
-            function.addsingle("url", Encoding.GetEncoding(0x3a8).GetBytes(this.url));
+            function.addsingle("url", Encoding.GetEncoding(936).GetBytes(this.url));
             return function.makebyte();
         }
 

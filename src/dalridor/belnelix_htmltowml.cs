@@ -69,17 +69,17 @@ namespace dalridor
                     }
                     else if (belnelix_byte_function.byte_cmp(content, i, Encoding.GetEncoding(936).GetBytes("&apos;"), 6))
                     {
-                        tmp.Append((char)38);
+                        tmp.Append('&');
                         i += 1;
                     }
                     else if (belnelix_byte_function.byte_cmp(content, i, Encoding.GetEncoding(936).GetBytes("&quot;"), 6))
                     {
-                        tmp.Append((char)38);
+                        tmp.Append('&');
                         i += 1;
                     }
                     else if (belnelix_byte_function.byte_cmp(content, i, Encoding.GetEncoding(936).GetBytes("&amp;"), 5))
                     {
-                        tmp.Append((char)38);
+                        tmp.Append('&');
                         i += 1;
                     }
                     else if (belnelix_byte_function.byte_cmp(content, i, Encoding.GetEncoding(936).GetBytes("&lt;"), 4))
@@ -147,17 +147,17 @@ namespace dalridor
                     tmp.Append("&gt;");
                     i += 1;
                 }
-                else if (content[i] == ('\''))
+                else if (content[i] == '\'')
                 {
                     tmp.Append("&apos;");
                     i++;
                 }
-                else if (content[i] == ((char)34))
+                else if (content[i] == '"')
                 {
                     tmp.Append("&quot;");
                     i++;
                 }
-                else if (content[i] == ((char)32))
+                else if (content[i] == ' ')
                 {
                     if (i + 2 < content.Length)
                     {
@@ -166,7 +166,7 @@ namespace dalridor
                     }
                     i += 1;
                 }
-                else if (content[i] == ((char)45))
+                else if (content[i] == '-')
                 {
                     tmp.Append("－");
                     i += 1;
@@ -252,22 +252,22 @@ namespace dalridor
                     }
                     else if (belnelix_byte_function.byte_cmp(content, i, Encoding.GetEncoding(936).GetBytes("&apos;"), 6))
                     {
-                        tmp.Append((char)38);
+                        tmp.Append('&');
                         i += 1;
                     }
                     else if (belnelix_byte_function.byte_cmp(content, i, Encoding.GetEncoding(936).GetBytes("&quot;"), 6))
                     {
-                        tmp.Append((char)38);
+                        tmp.Append('&');
                         i += 1;
                     }
                     else if (belnelix_byte_function.byte_cmp(content, i, Encoding.GetEncoding(936).GetBytes("&amp;"), 5))
                     {
-                        tmp.Append((char)38);
+                        tmp.Append('&');
                         i += 1;
                     }
                     else if (belnelix_byte_function.byte_cmp(content, i, Encoding.GetEncoding(936).GetBytes("&lt;"), 4))
                     {
-                        tmp.Append((char)38);
+                        tmp.Append('&');
                         i += 1;
                     }
                     else if (belnelix_byte_function.byte_cmp(content, i, Encoding.GetEncoding(936).GetBytes("&gt;"), 4))
@@ -461,17 +461,17 @@ namespace dalridor
                     tmp.Append("&gt;");
                     i += 1;
                 }
-                else if (content[i] == ('\''))
+                else if (content[i] == '\'')
                 {
                     tmp.Append("&apos;");
                     i++;
                 }
-                else if (content[i] == ((char)34))
+                else if (content[i] == '"')
                 {
                     tmp.Append("&quot;");
                     i += 1;
                 }
-                else if (content[i] == ((char)32))
+                else if (content[i] == ' ')
                 {
                     if (i + 2 < content.Length)
                     {
@@ -480,7 +480,7 @@ namespace dalridor
                     }
                     i += 1;
                 }
-                else if (content[i] == ((char)45))
+                else if (content[i] == '-')
                 {
                     tmp.Append("－");
                     i += 1;

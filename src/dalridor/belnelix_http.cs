@@ -152,10 +152,10 @@ namespace dalridor
             int revsi=20000;
 			try
 			{
-				bool secretx=true;
+				bool retry=true;
 				int contentcount=-1;
 				byte [] ReceiveData =null;
-				while(secretx)
+				while(retry)
 				{
 					revsi=revsi*10;
 					//建立自动IP
@@ -210,9 +210,9 @@ namespace dalridor
 						server.Shutdown(SocketShutdown.Both);
 						server.Close();
                         if(contentcount==-2)
-                            secretx=true;
+                            retry=true;
                         else
-                            secretx=false;
+                            retry=false;
 					}
 				}
 				if(contentcount<=0)return false;
@@ -266,7 +266,7 @@ namespace dalridor
 							offset2=belnelix_byte_function.bytestr(content,len);
 							if(offset2!=-1)//存在Content-Length: 确定请求长度查询结束标志
 							{
-								contentlen=belnelix_byte_function.bytetoint(content,offset2+16);
+								contentlen=belnelix_byte_function.bytetoint(content,offset2+len.Length);
 								if(contentlen==(conoff-offset))
 								{
 									return conoff;
@@ -289,8 +289,8 @@ namespace dalridor
 			
 			try
 			{
-				const string patelon="((?:(?:25[0-5]|2[0-4]\\d|((1\\d{2})|([1-9]?\\d)))\\.){3}(?:25[0-5]|2[0-4]\\d|((1\\d{2})|([1-9]?\\d))))";
-				Regex r =new Regex(patelon);
+				const string pattern="((?:(?:25[0-5]|2[0-4]\\d|((1\\d{2})|([1-9]?\\d)))\\.){3}(?:25[0-5]|2[0-4]\\d|((1\\d{2})|([1-9]?\\d))))";
+				Regex r =new Regex(pattern);
 				if(r.IsMatch(str))
 				{
 					return true;
@@ -328,10 +328,10 @@ namespace dalridor
 				}
 			}
 		}
-        public bool autodownload(ref bool if_form_feed)//自动获取网页内容，响应200时返回true；if_form_feed表示返回结果之前发生了web重定向
+        public bool autodownload(ref bool if_redirect)//自动获取网页内容，响应200时返回true；if_redirect表示返回结果之前发生了web重定向
         {
             int trynumber=0;
-            if_form_feed=false;
+            if_redirect=false;
             try
             {
                 while(download())
@@ -348,7 +348,7 @@ namespace dalridor
                         compressedStream.Position = 0;
                         System.IO.Compression.GZipStream gzipStream = new System.IO.Compression.GZipStream(compressedStream, System.IO.Compression.CompressionMode.Decompress);
                         System.IO.MemoryStream unCompressedStream = new System.IO.MemoryStream();
-                        int index = 0, count = 0, bufferSize = 100;
+                        int index = 0, bufferSize = 100;
                         byte[] buffer = new byte[bufferSize];
                         while (true)
                         {
@@ -356,7 +356,6 @@ namespace dalridor
                             if (bytesRead == 0)
                                 break;
                             unCompressedStream.Write(buffer, 0, bytesRead);
-                            count += bytesRead;
                         }
                         compressedStream.Close();
                         gzipStream.Close();
@@ -365,7 +364,6 @@ namespace dalridor
                         unCompressedStream.Position = 0;
                         unCompressedStream.Read(by, 0, bb);
                         unCompressedStream.Close();
-                        htmlcontent = null;
                         htmlcontent = by;
                     }
                     if(responsestateresult==200)
@@ -375,9 +373,8 @@ namespace dalridor
                     {
                         try
                         {
-                            if_form_feed=true;
-                            string locationhttp="";
-                            locationhttp=this.head_estateline("Location");
+                            if_redirect=true;
+                            string locationhttp=this.head_estateline("Location");
                             string fullurl=Encoding.GetEncoding(936).GetString(html_operate.bytes_addhttp(Encoding.GetEncoding(936).GetBytes(locationhttp),Encoding.GetEncoding(936).GetBytes(sourceurl)));
                             initurl(fullurl);
                             trynumber++;
@@ -417,7 +414,7 @@ namespace dalridor
                         packedStream.Position = 0;
                         System.IO.Compression.GZipStream unzipStream = new System.IO.Compression.GZipStream(packedStream, System.IO.Compression.CompressionMode.Decompress);
                         System.IO.MemoryStream plainStream = new System.IO.MemoryStream();
-                        int readoffset = 0, total = 0, blocksize = 100;
+                        int readoffset = 0, blocksize = 100;
                         byte[] block = new byte[blocksize];
                         while (true)
                         {
@@ -425,7 +422,6 @@ namespace dalridor
                             if (readlen == 0)
                                 break;
                             plainStream.Write(block, 0, readlen);
-                            total += readlen;
                         }
                         packedStream.Close();
                         unzipStream.Close();
@@ -434,7 +430,6 @@ namespace dalridor
                         plainStream.Position = 0;
                         plainStream.Read(plain, 0, plainlen);
                         plainStream.Close();
-                        htmlcontent = null;
                         htmlcontent = plain;
                     }
                     if(responsestateresult==200)

@@ -97,7 +97,7 @@ namespace dalridor
             {//去空格
                 if (iret >= con.Length)
                     return ret;
-                if (con[iret] != 0x20)
+                if (con[iret] != ' ')
                 {
                     if (con[iret] == '"' || con[iret] == '\'')
                     {
@@ -116,7 +116,7 @@ namespace dalridor
             }
             while (true)
             {//找非空格
-                if (con[iret] == 0x20)
+                if (con[iret] == ' ')
                 {
                     iret++;
                     if (iret >= con.Length)
@@ -125,11 +125,11 @@ namespace dalridor
                 }
                 break;
             }
-            int retM = iret;
+            int urlstart = iret;
 
             while (true)
             {//找以结尾符号
-                if (con[iret] == '"' || con[iret] == '\'' || con[iret] == '>' || con[iret] == 0x20)
+                if (con[iret] == '"' || con[iret] == '\'' || con[iret] == '>' || con[iret] == ' ')
                 {
                     break;
                 }
@@ -137,16 +137,15 @@ namespace dalridor
                 if (iret >= con.Length)
                     return ret;
             }
-            int retS = iret;
+            int urlend = iret;
 
-            if (retS == retM)
+            if (urlend == urlstart)
                 return ret;
 
-            byte[] byts = new byte[retS - retM];
-            belnelix_byte_function.byte_upblankcopy(con, retM, retS, byts);
+            byte[] byts = new byte[urlend - urlstart];
+            belnelix_byte_function.byte_upblankcopy(con, urlstart, urlend, byts);
 
             //判断是否为地址
-            string fault = System.Text.Encoding.GetEncoding(936).GetString(byts);
             for (int i = 0; i < byts.Length; i++)
             {
                 if (byts[i] == '\\')
@@ -155,8 +154,8 @@ namespace dalridor
                 {
                     if (i == 0 || !(byts[i - 1] == 'P' || byts[i - 1] == 'p'))
                     {
-                        int inu = belnelix_byte_function.bytetoint(byts, i + 1);
-                        if (inu == 0 || inu > 10000)
+                        int port = belnelix_byte_function.bytetoint(byts, i + 1);
+                        if (port == 0 || port > 10000)
                             return ret;
                     }
                 }

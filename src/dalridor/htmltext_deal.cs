@@ -34,7 +34,7 @@ namespace dalridor
         }
         public string showparentmark()
         {
-            return parentmark;;
+            return parentmark;
         }
     }
     //url列表
@@ -134,7 +134,7 @@ namespace dalridor
                 byte[] starttag = System.Text.Encoding.GetEncoding(936).GetBytes("<a");
                 byte[] attrname = System.Text.Encoding.GetEncoding(936).GetBytes("href");
                 byte[] endtag = System.Text.Encoding.GetEncoding(936).GetBytes("</a>");
-                if (belnelix_byte_function.byte_icmp(con, ben, starttag, 2) == false)
+                if (belnelix_byte_function.byte_icmp(con, ben, starttag, starttag.Length) == false)
                     return temp; 
 
                 int position = ben+starttag.Length;
@@ -515,13 +515,13 @@ namespace dalridor
             string getit = null;
             if (url == null)
                 return getit;
-            System.Text.RegularExpressions.Regex GetQueryString = new System.Text.RegularExpressions.Regex(@"(?<=[\?&;]" + query + @"=)([^ &]+)(?=&|$|,| )", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            System.Text.RegularExpressions.Regex queryregex = new System.Text.RegularExpressions.Regex(@"(?<=[\?&;]" + query + @"=)([^ &]+)(?=&|$|,| )", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-            System.Text.RegularExpressions.Match GetQueryStringMatch = GetQueryString.Match(url);
+            System.Text.RegularExpressions.Match querymatch = queryregex.Match(url);
 
 
-            if (GetQueryStringMatch.Success)
-                getit = GetQueryStringMatch.Value;
+            if (querymatch.Success)
+                getit = querymatch.Value;
             return getit;
         }
     }

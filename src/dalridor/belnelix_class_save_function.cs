@@ -275,8 +275,7 @@ namespace dalridor
             Array.Copy(b1, 0, sendpacket, 8, 4);
             Array.Copy(content, 0, sendpacket, 12, content.Length);
             string t1 = filename + "_t";
-            bool ret = belnelix_file_operate.savefile(filename, t1, sendpacket);
-            return ret;
+            return belnelix_file_operate.savefile(filename, t1, sendpacket);
         }
         public static byte[] loadtofile_Compress(string filename)
         {

@@ -533,8 +533,7 @@ namespace dalridor
             string con;
             if (content == null)
             {
-                ret_stringoperate operate = new ret_stringoperate();
-                return operate;
+                return new ret_stringoperate();
             }
             if (this.char_utf8 == 0)
             {

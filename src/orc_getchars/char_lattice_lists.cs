@@ -95,8 +95,7 @@ namespace orc_getchars
 
         public bool savetofile_Compress(string filename)
         {
-            bool con = dalridor.belnelix_classsave_function.savefile_Compress(filename, madetobyte(), 1);
-            return con;
+            return dalridor.belnelix_classsave_function.savefile_Compress(filename, madetobyte(), 1);
         }   
       
 

@@ -218,8 +218,7 @@ namespace orc_getchars
         }
         public bool savetofile_Compress(string filename)
         {
-            bool ret = dalridor.belnelix_classsave_function.savefile_Compress(filename, madetobyte(), 1);
-            return ret;
+            return dalridor.belnelix_classsave_function.savefile_Compress(filename, madetobyte(), 1);
         }
         public int gettotalnum()
         {

@@ -573,8 +573,7 @@ namespace orc_getchars
                 }
             }
             if (num == 0) return 0;
-            int onlen = sum / num;
-            return onlen;
+            return sum / num;
         }
         //删除图片上跨行连着的长横线
         public void delqidianline(int x0, int y0)

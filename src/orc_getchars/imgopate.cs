@@ -476,8 +476,7 @@ namespace orc_getchars
                 outcon[3] = 0xff;
                 Int32 ret = myoutstring.Read(outcon, 4, len);
                 myoutstring.Close();
-                Boolean ret_save = belnelix_classsave_function.savetofile(filename, outcon);
-                return ret_save;
+                return belnelix_classsave_function.savetofile(filename, outcon);
             }
             catch
             {

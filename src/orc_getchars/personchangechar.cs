@@ -55,9 +55,7 @@ namespace orc_getchars
 
         public bool savetofile_Compress(string filename)
         {
-            bool returnvalue = dalridor.belnelix_classsave_function.savefile_Compress(filename, madetobyte(), 1);
-
-            return returnvalue;
+            return dalridor.belnelix_classsave_function.savefile_Compress(filename, madetobyte(), 1);
         }
 
     }

@@ -322,11 +322,11 @@ namespace orc_getchars
                     , "\\.gif[^>]*?>|\\.jpg[^>]*?>", true,true,false);
                 if (gotmpstr.ret == 1)
                 {
-                    ret_byteoperate parteg = bytes_catchimgorcimg(Encoding.GetEncoding(936).GetBytes(gotmpstr.result),
+                    ret_byteoperate gotimg = bytes_catchimgorcimg(Encoding.GetEncoding(936).GetBytes(gotmpstr.result),
                         0, Encoding.GetEncoding(936).GetBytes("<img"), null, Encoding.GetEncoding(936).GetBytes(parenturl));
-                    if (parteg.ret == 1)
+                    if (gotimg.ret == 1)
                     {
-                        String findurl = Encoding.GetEncoding(936).GetString(parteg.result);
+                        String findurl = Encoding.GetEncoding(936).GetString(gotimg.result);
                         if (this.findurl(findurl) == false)//删除重复链接
                         {
                             orcimg temp = new orcimg();
@@ -362,23 +362,23 @@ namespace orc_getchars
                 }
                 if (ret_d == true)
                 {
-                    Boolean jugg = true;
+                    Boolean sizeok = true;
                     try
                     {
                         Stream se = new MemoryStream(download.htmlcontent);
                         Bitmap temp = new Bitmap(se);
                         if (temp.Height < 120)
                         {
-                            jugg = false;//图片过小
+                            sizeok = false;//图片过小
                         }
                         if (download.htmlcontent.Length < 4096)
                         {
-                            jugg = false;
+                            sizeok = false;
                         }
                         
                     }
-                    catch { jugg = false; }
-                    if (jugg == true)//图片大小过滤
+                    catch { sizeok = false; }
+                    if (sizeok == true)//图片大小过滤
                     {
                         orciname.downloadsuc = true;
                         orciname.imgsavefilename = autosave(download.htmlcontent, picsavepath);
@@ -404,7 +404,6 @@ namespace orc_getchars
                 {
                     System.DateTime cho = System.DateTime.Now;
                     StringBuilder c1 = new StringBuilder(100);
-                    c1.Remove(0, c1.Length);
                     c1.AppendFormat("{0}\\{1:0000}{2:00}{3:00}{4:00}{5:00}{6:00}{7:000}.{8}",
                         path, cho.Year, cho.Month, cho.Day, cho.Hour, cho.Minute, cho.Second,
                         cho.Millisecond, "gif");
@@ -474,7 +473,7 @@ namespace orc_getchars
                 outcon[1] = 0xff;
                 outcon[2] = 0xff;
                 outcon[3] = 0xff;
-                Int32 ret = myoutstring.Read(outcon, 4, len);
+                myoutstring.Read(outcon, 4, len);
                 myoutstring.Close();
                 return belnelix_classsave_function.savetofile(filename, outcon);
             }
@@ -499,16 +498,14 @@ namespace orc_getchars
                 System.IO.Compression.CompressionMode.Decompress);
             MemoryStream inMS = new MemoryStream();
             Int32 start = 0;
-            Int32 blank = 0;
             Int32 len = 100;
-            Byte[] outcon = new Byte[100];            
+            Byte[] outcon = new Byte[len];
             while (true)
             {
                 Int32 gotr = myzip.Read(outcon, start, len);
                 if (gotr == 0)
                     break;
                 inMS.Write(outcon, 0, gotr);
-                blank = blank + gotr;
             }
             myoutstring.Close();
             myzip.Close();

@@ -718,9 +718,9 @@ namespace orc_getchars
                 }
             }
 
-            int sheeta=averagecharlen(maxcharheight);
-            sheeta = sheeta * 3 / 5;
-            if (sheeta == 0)
+            int minh=averagecharlen(maxcharheight);
+            minh = minh * 3 / 5;
+            if (minh == 0)
             {
                 return 0;
             }
@@ -779,7 +779,7 @@ namespace orc_getchars
                         charnumber++;
                     }
                 }
-                if (getnewrowfromimg(sheeta, 0,false) == true)
+                if (getnewrowfromimg(minh, 0,false) == true)
                 {
                     //圈定选框的上边
                     int boder_line = beg_height - 1;
@@ -2296,7 +2296,7 @@ namespace orc_getchars
                             {
                                 if (str1.IndexOf(strcfind) >= 0)
                                 {
-                                    index0 = (index1);
+                                    index0 = index1;
                                     findbad = true;
                                     break;
                                 }
@@ -2824,9 +2824,9 @@ namespace orc_getchars
                 }
                 for (int j = 0; j < 3; j++)
                 {
-                    int endddd = single.ben_char_w + beginz * 3 + j;
-                    if (endddd > single.end_char_w) endddd = single.end_char_w;
-                    getchar(single.beg_height, single.end_height, single.ben_char_w + beginz * 2, endddd);
+                    int thirdend = single.ben_char_w + beginz * 3 + j;
+                    if (thirdend > single.end_char_w) thirdend = single.end_char_w;
+                    getchar(single.beg_height, single.end_height, single.ben_char_w + beginz * 2, thirdend);
                     findchar3 = charlist.findsimilarnum(char_single, ref similarnum, numindex, ref similar_num);
                     if(findchar3!=null) break;
                 }
@@ -2889,9 +2889,9 @@ namespace orc_getchars
                 }
                 for (int j = 0; j < 3; j++)
                 {
-                    int endddd = single.ben_char_w + beginz * 3 + j;
-                    if (endddd > single.end_char_w) endddd = single.end_char_w;
-                    getchar(single.beg_height, single.end_height, single.ben_char_w + beginz * 2,endddd);
+                    int thirdend = single.ben_char_w + beginz * 3 + j;
+                    if (thirdend > single.end_char_w) thirdend = single.end_char_w;
+                    getchar(single.beg_height, single.end_height, single.ben_char_w + beginz * 2,thirdend);
                     findchar3 = charlist.findsimilarchar(char_single, ref similarnum, numindex, ref similar);
                     if(findchar3!=null) break;
                 }

@@ -10,7 +10,7 @@ namespace orc_getchars
         object lockobject = new object();
         public personchangechar userchar = new personchangechar();
         public List<imgcharlist> imglist = new List<imgcharlist>();
-        int ocrpisionline = 0;
+        int ocrlinenum = 0;
         int totalocrnum = 0;
         int totalnum = 0;
         public int threadnum = 0;
@@ -38,9 +38,9 @@ namespace orc_getchars
             }
             else
             {
-                int rate = (ocrpisionline + totalocrnum) * 100 / totalnum;
+                int rate = (ocrlinenum + totalocrnum) * 100 / totalnum;
                 pb_ocrword.Value = rate;
-                label2.Text = string.Format("({0}/{1}行)", ocrpisionline + totalocrnum, totalnum);
+                label2.Text = string.Format("({0}/{1}行)", ocrlinenum + totalocrnum, totalnum);
             }
         }
         void ocrthread()
@@ -54,8 +54,8 @@ namespace orc_getchars
             {
                 imgcharlist imgtmp = getneedocr();
                 if (imgtmp == null) break;
-                imgtmp.findchar(imgtmp.defaultword, ref ocrpisionline, userchar.list);
-                totalocrnum += ocrpisionline;
+                imgtmp.findchar(imgtmp.defaultword, ref ocrlinenum, userchar.list);
+                totalocrnum += ocrlinenum;
             }
             lock (lockobject)
             {

@@ -433,8 +433,6 @@ namespace orc_getchars
                 System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
 
             IntPtr ptr = bitmapData.Scan0;
-            int bytes = bitmapData.Stride * show_length;
-            int boy = bitmapData.Stride - img_weight;
 
             byte[] array = new byte[bitmapData.Stride * show_length];
             Array.Clear(array, 0, bitmapData.Stride * show_length);
@@ -513,8 +511,6 @@ namespace orc_getchars
                 System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
 
             IntPtr ptr = bitmapData.Scan0;
-            int bytes = bitmapData.Stride * 256 * rownum;
-            int boy = bitmapData.Stride -200;
 
             byte[] array = new byte[bitmapData.Stride * 256 * rownum];
             Array.Clear(array, 0, bitmapData.Stride * 256 * rownum);
@@ -2366,27 +2362,14 @@ namespace orc_getchars
         }
         public double getocrinfo()
         {
-            int allrow = charslistfromimg.chars.Count;
-            int worow = 0;
             int allchar = 0;
-            int noe = 0;
-            int rate = 0;
             double ownrate = 0.0;
             foreach (rowcharslist row in charslistfromimg.chars)
             {
                 if (row.delrow) continue;
-                worow++;
                 foreach (singlecharposition single in row.rowchars)
                 {
                     allchar++;
-                    if (single.similar_scale>0)
-                    {
-                        noe++;
-                        if (single.similar_scale > 0.8)
-                        {
-                            rate++;
-                        }
-                    }
                     ownrate += single.similar_scale;
                 }
             }

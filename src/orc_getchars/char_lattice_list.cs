@@ -823,14 +823,14 @@ namespace orc_getchars
                     {
                         if (i2 >= 0xc1 && i2 <= 0xda)
                         {
-                            addchar = (char)('A' + (char)(i2 - 0xc1));
+                            addchar = (char)('A' + i2 - 0xc1);
                             ifchar = true;
                         }
 
                         if (i2 >= 0xe1 && i2 <= 0xfa)
                         {
                             ifchar = true;
-                            addchar = (char)('a' + (char)(i2 - 0xe1));
+                            addchar = (char)('a' + i2 - 0xe1);
                         }
                     }
 

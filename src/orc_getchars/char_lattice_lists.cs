@@ -48,14 +48,14 @@ namespace orc_getchars
                 return false;
 
             pos = belnelix_Classsave_Function.find("lists", pos1);
-            char_lattice_list char_lattice_lists_temp;
+            char_lattice_list listtemp;
             while (pos >= 0)
             {
-                char_lattice_lists_temp = new char_lattice_list();
+                listtemp = new char_lattice_list();
 
-                if (true == char_lattice_lists_temp.init(belnelix_Classsave_Function.savelist[pos].con))
+                if (true == listtemp.init(belnelix_Classsave_Function.savelist[pos].con))
                 {
-                    lists.Add(char_lattice_lists_temp);
+                    lists.Add(listtemp);
                 }
 
                 pos1 = pos + 1;
@@ -235,35 +235,35 @@ namespace orc_getchars
             dalridor.belnelix_classsave_function belnelix_Classsave_Function = new dalridor.belnelix_classsave_function();
             belnelix_Classsave_Function.initfrombyte(con);
 
-            bool fale = true;
+            bool returnvalue = true;
 
             int pos = belnelix_Classsave_Function.find("beg_height", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
                 beg_height = BitConverter.ToInt32(belnelix_Classsave_Function.savelist[pos].con, 0);
 
             pos = belnelix_Classsave_Function.find("end_height", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
                 end_height = BitConverter.ToInt32(belnelix_Classsave_Function.savelist[pos].con, 0);
 
             pos = belnelix_Classsave_Function.find("ben_char_w", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
                 ben_char_w = BitConverter.ToInt32(belnelix_Classsave_Function.savelist[pos].con, 0);
 
             pos = belnelix_Classsave_Function.find("end_char_w", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
                 end_char_w = BitConverter.ToInt32(belnelix_Classsave_Function.savelist[pos].con, 0);
 
             pos = belnelix_Classsave_Function.find("findchar", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
                 findchar = Encoding.GetEncoding(936).GetString(belnelix_Classsave_Function.savelist[pos].con);
 
@@ -284,7 +284,7 @@ namespace orc_getchars
                 paragraph_ben = false;
             else
                 paragraph_ben = BitConverter.ToBoolean(belnelix_Classsave_Function.savelist[pos].con, 0);
-            return fale;
+            return returnvalue;
         }
         #endregion
     }
@@ -325,7 +325,7 @@ namespace orc_getchars
 
         public bool init(byte[] con)
         {
-            bool fale = true;
+            bool returnvalue = true;
 
             rowchars.Clear();
             dalridor.belnelix_classsave_function belnelix_Classsave_Function = new dalridor.belnelix_classsave_function();
@@ -346,16 +346,16 @@ namespace orc_getchars
 
             pos = belnelix_Classsave_Function.find("suc", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
                 suc = BitConverter.ToInt32(belnelix_Classsave_Function.savelist[pos].con, 0);
 
             pos = belnelix_Classsave_Function.find("delrow", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
                 delrow = BitConverter.ToBoolean(belnelix_Classsave_Function.savelist[pos].con, 0);
-            return fale;
+            return returnvalue;
         }
         #endregion
     }
@@ -398,7 +398,7 @@ namespace orc_getchars
 
         public bool init(byte[] con)
         {
-            bool fale = true;
+            bool returnvalue = true;
 
             chars.Clear();
             dalridor.belnelix_classsave_function belnelix_Classsave_Function = new dalridor.belnelix_classsave_function();
@@ -416,7 +416,7 @@ namespace orc_getchars
                 n = pos + 1;
                 pos = belnelix_Classsave_Function.find("chars", n);
             }
-            return fale;
+            return returnvalue;
         }
         #endregion
     }
@@ -461,14 +461,14 @@ namespace orc_getchars
 
         public bool init(byte[] con)
         {
-            bool fale = true;
+            bool returnvalue = true;
 
             dalridor.belnelix_classsave_function belnelix_Classsave_Function = new dalridor.belnelix_classsave_function();
             belnelix_Classsave_Function.initfrombyte(con);
 
             int pos = belnelix_Classsave_Function.find("lattice", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
             {
                 lattice = new byte[belnelix_Classsave_Function.savelist[pos].con.Length];
@@ -483,13 +483,13 @@ namespace orc_getchars
 
             pos = belnelix_Classsave_Function.find("wordwidth", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
                 wordwidth = BitConverter.ToInt32(belnelix_Classsave_Function.savelist[pos].con, 0);
 
             pos = belnelix_Classsave_Function.find("similarnum", 0);
             if (pos == -1)
-                fale = false;
+                returnvalue = false;
             else
                 similarnum = BitConverter.ToDouble(belnelix_Classsave_Function.savelist[pos].con, 0);
 
@@ -499,7 +499,7 @@ namespace orc_getchars
                 usenum = 0;
             else
                 usenum = BitConverter.ToInt32(belnelix_Classsave_Function.savelist[pos].con, 0);
-            return fale;
+            return returnvalue;
         }
         #endregion
     }

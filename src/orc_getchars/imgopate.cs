@@ -298,7 +298,7 @@ namespace orc_getchars
         //threshold_color程序响应最低色度，
         //belnelix_http web,强制刷新更新
         /// <summary>
-        /// 从字符串hkw_http web,强制刷新更新
+        /// 从字符串belnelix_http web,强制刷新更新
         /// </summary>
         /// <param name="content">字符串</param>
         /// <param name="threshold_color">色彩处理</param>

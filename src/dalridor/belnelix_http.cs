@@ -223,7 +223,7 @@ namespace dalridor
 				{
 					return false;
 				}
-				offset=offset+4;
+				offset=offset+byf.Length;
 				httphead =Encoding.ASCII.GetString(ReceiveData,0,offset);
 				htmlcontent=new byte[contentcount-offset];
 				Array.Copy(ReceiveData,offset,htmlcontent,0,contentcount-offset);
@@ -262,7 +262,7 @@ namespace dalridor
 						offset=belnelix_byte_function.bytestr(content,enddou);
 						if(offset!=-1)//赘请求头请求头处理
 						{
-							offset=offset+4;
+							offset=offset+enddou.Length;
 							offset2=belnelix_byte_function.bytestr(content,len);
 							if(offset2!=-1)//存在Content-Length: 确定请求长度查询结束标志
 							{

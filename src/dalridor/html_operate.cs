@@ -500,7 +500,7 @@ namespace dalridor
             }
             while (!belnelix_byte_function.byte_icmp(con, position, end, end.Length))
             {
-                if (belnelix_byte_function.byte_icmp(con, position, Encoding.GetEncoding(936).GetBytes("<a"), 2))
+                if (belnelix_byte_function.byte_icmp(con, position, starttag, starttag.Length))
                 {
                     return returnvalue;
                 }
@@ -536,7 +536,7 @@ namespace dalridor
             if (count > 4)
             {
                 returnvalue.ret = 1;
-                returnvalue.con_offset = position + 4;
+                returnvalue.con_offset = position + end.Length;
             }
             else
             {

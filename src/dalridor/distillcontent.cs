@@ -446,8 +446,7 @@ namespace dalridor
                 buffer = this.httpdown.htmlcontent;
             }
             catchnum = 1;
-            bool success = true;
-            success = this.getcontent(buffer, Encoding.GetEncoding(936).GetBytes(url));
+            bool success = this.getcontent(buffer, Encoding.GetEncoding(936).GetBytes(url));
             bool nextpage = true;
             int circlenum = 0;
             this.urlhash.addurl(url);

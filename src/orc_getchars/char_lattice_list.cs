@@ -332,7 +332,8 @@ namespace orc_getchars
 			byte[] temp=dalridor.belnelix_classsave_function.loadtofile(filename);
 			if(temp==null)
 				return false;
-			init(temp);
+			if(!init(temp))
+				return false;
 			change=false;
 			return true;
 		}
@@ -341,7 +342,8 @@ namespace orc_getchars
             byte[] temp = dalridor.belnelix_classsave_function.loadtofile_Compress(filename);
             if (temp == null)
                 return false;
-            init(temp);
+            if (!init(temp))
+                return false;
             change = false;
             return true;
         }
@@ -913,6 +915,10 @@ namespace orc_getchars
 
                 }//end of i2
             }//end of i1
+            sb.Dispose();
+            ft.Dispose();
+            g.Dispose();
+            bmp.Dispose();
         }
         //获得当前库，改变了的字个数
         public int wordchangenum()

@@ -36,7 +36,7 @@ namespace orc_getchars
             }
             else
             {
-                level = System.BitConverter.ToChar(save1.savelist[f1].con, 0);
+                level = System.BitConverter.ToInt32(save1.savelist[f1].con, 0);
             }
             return ret;
         }
@@ -469,7 +469,7 @@ namespace orc_getchars
             }
             else
             {
-                style = System.BitConverter.ToChar(save1.savelist[f1].con, 0);
+                style = System.BitConverter.ToInt32(save1.savelist[f1].con, 0);
             }
             f1 = save1.find("containnum", 0);
             if (f1 == -1)
@@ -478,7 +478,7 @@ namespace orc_getchars
             }
             else
             {
-                containnum = System.BitConverter.ToChar(save1.savelist[f1].con, 0);
+                containnum = System.BitConverter.ToInt32(save1.savelist[f1].con, 0);
             }
             return ret;
         }

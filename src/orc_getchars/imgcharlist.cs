@@ -278,8 +278,7 @@ namespace orc_getchars
         {
             byte[] content = dalridor.belnelix_classsave_function.loadtofile(filename);
             if (content == null) return false;
-            init(content);
-            return true;
+            return init(content);
         }
 
         public bool savetofile(string filename)
@@ -489,6 +488,10 @@ namespace orc_getchars
                     rownum++;
                 }
                 g.DrawImage(img2, 0, imgshowbenheight);
+                gs.Dispose();
+                blackfont.Dispose();
+                blackfont1.Dispose();
+                brush.Dispose();
                 img2.Dispose();
             }
             catch
@@ -543,6 +546,9 @@ namespace orc_getchars
                     gs.DrawString(i.ToString(), blackfont, brush,p);
                 }
                 g.DrawImage(img2, 0, imgshowbenheight);
+                gs.Dispose();
+                blackfont.Dispose();
+                brush.Dispose();
                 img2.Dispose();
             }
             catch
@@ -952,7 +958,7 @@ namespace orc_getchars
             }
             if (w_b < 0 || w_b >= img_weight)
             {
-                h_b = 0;
+                w_b = 0;
             }
             if (h_e < 0 || h_e >= img_length)
             {
@@ -2007,7 +2013,7 @@ namespace orc_getchars
                             single.findchar = result.chars;
                             single.similar_scale = result.similarnum;
                             //单个小区域内的评判标准
-                            if (currentmax > 0.8)
+                            if (single.similar_scale > 0.8)
                             {
                                 this.changepoint_sucerr(single.beg_height, single.end_height, single.ben_char_w, single.end_char_w, true);
                                 rows.suc++;
@@ -2292,7 +2298,7 @@ namespace orc_getchars
                             {
                                 if (str1.IndexOf(strcfind) >= 0)
                                 {
-                                    index0 = index1;
+                                    index0 = Math.Max(index1, 0);
                                     findbad = true;
                                     break;
                                 }
@@ -2328,7 +2334,7 @@ namespace orc_getchars
                             {
                                 if (str1.IndexOf(strcfind) >= 0)
                                 {
-                                    index2 = index1;
+                                    index2 = Math.Min(index1, listchars.Count - 1);
                                     findbad = true;
                                     break;
                                 }
@@ -2405,7 +2411,7 @@ namespace orc_getchars
                 }
             }
             return string.Format("全文:{0}行,有效{1}行。总共{2}个字,识别{3}个,有效{4}.识别率{5}",
-                allrow,worow,allchar,noe,rate,(int)((ownrate/allchar)*1000)/10.0);
+                allrow,worow,allchar,noe,rate,allchar == 0 ? 0 : (int)((ownrate/allchar)*1000)/10.0);
         }
         public List<char_lattice> gettestchar()
         {
@@ -2852,7 +2858,7 @@ namespace orc_getchars
                     similar = similar / 2;
                 }
             }
-            if (length > 25 && length < 32)
+            if (length >= 25 && length < 32)
             {
                 int beginz = length / 3;
                 char_lattice findchar1 = null;
@@ -2949,11 +2955,13 @@ namespace orc_getchars
                     {
                         m++;
                         if (lattice_str[row] == 0 && ignore0 == true)
+                        {
                             lattice_str[row] = 1;
+                            backai++;
+                        }
                         else
                         {
                             lattice_str[row] = 0;
-                            backai = 0;
                         }
                     }
                     row++;

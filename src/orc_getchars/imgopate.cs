@@ -375,16 +375,19 @@ namespace orc_getchars
                         {
                             sizeok = false;
                         }
-                        
+                        temp.Dispose();
                     }
                     catch { sizeok = false; }
                     if (sizeok == true)//图片大小过滤
                     {
-                        orciname.downloadsuc = true;
                         orciname.imgsavefilename = autosave(download.htmlcontent, picsavepath);
-                        orciname.book_img.loadimg(orciname.imgsavefilename, threshold_color, ignore0,
-                             maxcharweight, maxcharheight, 0);
-                        ret++;
+                        orciname.downloadsuc = orciname.imgsavefilename != null;//存不下的图片不要
+                        if (orciname.downloadsuc)
+                        {
+                            orciname.book_img.loadimg(orciname.imgsavefilename, threshold_color, ignore0,
+                                 maxcharweight, maxcharheight, 0);
+                            ret++;
+                        }
                     }
                 }
                 else
@@ -398,6 +401,7 @@ namespace orc_getchars
         }
         public static String autosave(Byte[] savecon, String path)
         {
+            FileStream myfile = null;
             while (true)
             {
                 try
@@ -409,7 +413,7 @@ namespace orc_getchars
                         cho.Millisecond, "gif");
                     if (File.Exists(c1.ToString()) == false)
                     {
-                        FileStream myfile = new FileStream(c1.ToString(), FileMode.Create,
+                        myfile = new FileStream(c1.ToString(), FileMode.Create,
                             FileAccess.ReadWrite, FileShare.Read);
                         BinaryWriter sw = new BinaryWriter(myfile);
                         if (savecon != null)
@@ -434,7 +438,10 @@ namespace orc_getchars
                 }
                 catch
                 {
-                    Thread.Sleep(1000);
+                    //目录不存在或者写不进去：关掉文件，不再重试
+                    if (myfile != null)
+                        myfile.Dispose();
+                    return null;
                 }
             }
         }

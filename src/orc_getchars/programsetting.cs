@@ -40,10 +40,11 @@ namespace orc_getchars
             //[chapter]
             //dealwithchapterend=0
             //chapterendstr=未完待续
+            int num;//不是整数的值不用，保留默认值
             String inival = inifile.IniReadValue("chapter", "dealwithchapterend");
-            if (inival != null && inival.Length != 0)
+            if (int.TryParse(inival, out num))
             {
-                if (Convert.ToInt32(inival) > 0)
+                if (num > 0)
                     dealwithchapter = true;
                 else
                     dealwithchapter = false;
@@ -61,14 +62,14 @@ namespace orc_getchars
 
 
             inival = inifile.IniReadValue("section", "sectionbranknum");
-            if (inival != null && inival.Length != 0)
+            if (int.TryParse(inival, out num))
             {
-                sectionbranknum = Convert.ToInt32(inival);
+                sectionbranknum = num;
             }
             inival = inifile.IniReadValue("section", "sectionbrankrow");
-            if (inival != null && inival.Length != 0)
+            if (int.TryParse(inival, out num))
             {
-                sectionbrankrow = Convert.ToInt32(inival);
+                sectionbrankrow = num;
             }
             
 
@@ -78,17 +79,17 @@ namespace orc_getchars
             //filterlevel=1
             //filterstr=悳
             inival = inifile.IniReadValue("bbsfilter", "baidufilter");
-            if (inival != null && inival.Length != 0)
+            if (int.TryParse(inival, out num))
             {
-                if (Convert.ToInt32(inival) > 0)
+                if (num > 0)
                     bbsfilter = true;
                 else
                     bbsfilter = false;
             }
             inival = inifile.IniReadValue("bbsfilter", "filterlevel");
-            if (inival != null && inival.Length != 0)
+            if (int.TryParse(inival, out num))
             {
-                filterlevel = Convert.ToInt32(inival);
+                filterlevel = num;
             }
             inival = inifile.IniReadValue("bbsfilter", "filterstr");
             if (inival != null && inival.Length != 0)
@@ -98,9 +99,9 @@ namespace orc_getchars
             //[macro]
             //usemacro=0
             inival = inifile.IniReadValue("macro", "usemacro");
-            if (inival != null && inival.Length != 0)
+            if (int.TryParse(inival, out num))
             {
-                if (Convert.ToInt32(inival) > 0)
+                if (num > 0)
                     usemacro = true;
                 else
                     usemacro = false;
@@ -109,9 +110,9 @@ namespace orc_getchars
             //fastocr=0
             //ocrpath=
             inival = inifile.IniReadValue("ocr", "fastocr");
-            if (inival != null && inival.Length != 0)
+            if (int.TryParse(inival, out num))
             {
-                if (Convert.ToInt32(inival) > 0)
+                if (num > 0)
                     fastocr = true;
                 else
                     fastocr = false;
@@ -122,13 +123,13 @@ namespace orc_getchars
                 ocrpath = inival;
             }
         }
-        public void saveinifile()
+        public Boolean saveinifile()
         {
             try
             {
                 if (inifile.ExistINIFile() == false)
                 {
-                    return;
+                    return false;
                 }
                 inifile.IniWriteValue("chapter", "chapterendstr", chapterendstr);
                 inifile.IniWriteValue("chapter", "chapterendreplace", chapterendreplace);
@@ -175,10 +176,11 @@ namespace orc_getchars
                     inifile.IniWriteValue("ocr", "fastocr", "0");
                 }
                 inifile.IniWriteValue("ocr", "ocrpath", ocrpath);
+                return true;
             }
             catch
             {
-
+                return false;
             }
         }
 

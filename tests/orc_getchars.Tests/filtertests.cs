@@ -85,6 +85,12 @@ namespace orc_getchars.Tests
             Assert.Equal(filter.usemacrolist(filter.dealwithstr("坏人打架", 2, "*", false), false),
                 loaded.usemacrolist(loaded.dealwithstr("坏人打架", 2, "*", false), false));
             Assert.False(loaded.loadfromfile_Compress(filename + ".none"));
+
+            //负的级别存了读回来还是原样
+            filter.addsingleword("吵架", -1);
+            Assert.True(filter.savetofile_Compress(filename));
+            Assert.True(loaded.loadfromfile_Compress(filename));
+            Assert.Equal(-1, loaded.find("吵架").level);
         }
 
         //启动时按setting.ini过滤、用宏

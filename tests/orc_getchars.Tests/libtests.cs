@@ -47,6 +47,9 @@ namespace orc_getchars.Tests
             Assert.Equal(testpage.text(testpage.page1), recognize(compress, testpage.page1));
             Assert.Equal(testpage.text(testpage.page1), recognize(plain, testpage.page1));
             Assert.False(plain.loadfromfile(Path.Combine(dir, "missing.hkw")));
+            //没有字体和字号的文件不是字库
+            Assert.True(dalridor.belnelix_classsave_function.savetofile(Path.Combine(dir, "empty.hkw"), new byte[0]));
+            Assert.False(plain.loadfromfile(Path.Combine(dir, "empty.hkw")));
         }
 
         [Fact]

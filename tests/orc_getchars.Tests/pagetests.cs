@@ -97,6 +97,8 @@ namespace orc_getchars.Tests
             page.delsingleword(0, 0);
             Assert.StartsWith(string.Format("全文:4行,有效4行。总共{0}个字", chars - 1), page.getocrinfo_str());
             Assert.Equal(average, page.getocrinfo());
+            //列的起点在图片外面时从第0列数
+            Assert.Equal(page.getcharpointnum(0, 30, 0, 100), page.getcharpointnum(0, 30, -1, 100));
         }
 
         [Fact]
@@ -177,6 +179,8 @@ namespace orc_getchars.Tests
             one.delleft(5 + 17 * 2 - 1);
             Assert.StartsWith("春风吹过山岗，河水静静地流向远方。的老树下", ocragain(one));
             Assert.False(one.loadfromfile(Path.Combine(dir, "none.hkw")));
+            Assert.True(dalridor.belnelix_classsave_function.savetofile(Path.Combine(dir, "empty.hkw"), new byte[0]));
+            Assert.False(one.loadfromfile(Path.Combine(dir, "empty.hkw")));
             //写了一半的文件：读不出来，不抛异常
             File.WriteAllBytes(filename, new byte[2]);
             Assert.False(loaded.loadfromfile(filename));

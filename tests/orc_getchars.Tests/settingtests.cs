@@ -41,7 +41,7 @@ namespace orc_getchars.Tests
             setting.chapterendstr = "未完待续";
             setting.filterlevel = 5;
             setting.usemacro = false;
-            setting.saveinifile();
+            Assert.True(setting.saveinifile());
             programsetting again = new programsetting();
             again.loadinifile(dir);
             Assert.True(again.dealwithchapter);
@@ -50,6 +50,15 @@ namespace orc_getchars.Tests
             Assert.False(again.usemacro);
             Assert.Equal("/tmp/ocr", again.ocrpath);
             Assert.Contains("keep=1", File.ReadAllLines(filename));
+
+            //手改坏的数字不用，保留默认值；没读过设置文件存不了
+            File.WriteAllText(filename, "[section]\r\nsectionbranknum=两\r\n[bbsfilter]\r\nbaidufilter=是\r\nfilterlevel=3\r\n", Encoding.GetEncoding(936));
+            programsetting edited = new programsetting();
+            edited.loadinifile(dir);
+            Assert.Equal(2, edited.sectionbranknum);
+            Assert.False(edited.bbsfilter);
+            Assert.Equal(3, edited.filterlevel);
+            Assert.False(new programsetting().saveinifile());
         }
 
         [Fact]

@@ -73,17 +73,12 @@ namespace dalridor
         {
             savelist.Clear();
             int finger = 0;
-            while ((con.Length - finger) > 36)
+            while ((con.Length - finger) >= 36)
             {
                 int len = BitConverter.ToInt32(con, finger);
                 if (len < 36)
                 {
                     return;
-                }
-                if (len == 36)
-                {
-                    finger += len;
-                    continue;
                 }
 
                 string sign = System.Text.Encoding.GetEncoding(936).GetString(con, finger + 4, 32);
@@ -257,7 +252,8 @@ namespace dalridor
             byte[] b1 = new byte[4];
             if ((savestyle & 2) > 0)
             {
-                b1[0] = content[content.Length - 1];
+                if (content.Length > 0)
+                    b1[0] = content[content.Length - 1];
             }
             else
             {

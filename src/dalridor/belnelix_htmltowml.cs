@@ -159,11 +159,8 @@ namespace dalridor
                 }
                 else if (content[i] == ' ')
                 {
-                    if (i + 2 < content.Length)
-                    {
-                        if (content[i + 1] != ' ' || content[i + 2] != ' ')
-                            tmp.Append("　");
-                    }
+                    if (i + 2 >= content.Length || content[i + 1] != ' ' || content[i + 2] != ' ')
+                        tmp.Append("　");
                     i += 1;
                 }
                 else if (content[i] == '-')
@@ -417,7 +414,7 @@ namespace dalridor
                         }
                         else
                         {
-                            tmp.Append("&gt;");
+                            tmp.Append("&lt;");
                             i += 1;
                         }
                     }
@@ -435,10 +432,10 @@ namespace dalridor
                                 break;
                             }
                         }
-                        //没找到结尾则输出&gt
+                        //没找到结尾则输出&lt;
                         if (flag)
                         {
-                            tmp.Append("&gt;");
+                            tmp.Append("&lt;");
                             i += 1;
                         }
                         else
@@ -473,11 +470,8 @@ namespace dalridor
                 }
                 else if (content[i] == ' ')
                 {
-                    if (i + 2 < content.Length)
-                    {
-                        if (content[i + 1] != ' ' || content[i + 2] != ' ')
-                            tmp.Append("　");
-                    }
+                    if (i + 2 >= content.Length || content[i + 1] != ' ' || content[i + 2] != ' ')
+                        tmp.Append("　");
                     i += 1;
                 }
                 else if (content[i] == '-')

@@ -133,7 +133,8 @@ namespace dalridor
 					{port=80;}
 					host=str[0];
 					ip=domain2ip(str[0]);
-
+					if(ip==""&&proxyip=="")
+						return ret;//域名解析不出来，用代理时由代理解析
 					ret=true;
 					sourceurl=url;
 					return ret;
@@ -150,6 +151,7 @@ namespace dalridor
 		{
 
             int revsi=20000;
+			Socket server=null;
 			try
 			{
 				bool retry=true;
@@ -179,7 +181,6 @@ namespace dalridor
 							ipep = new IPEndPoint(ipa,proxyport);
 						}
 
-						Socket server=null;
 						server = new Socket(AddressFamily.InterNetwork,SocketType.Stream,ProtocolType.Tcp);
 						server.Connect(ipep);
                         string head;
@@ -231,7 +232,9 @@ namespace dalridor
 			}
 			catch 
 			{
-
+				//连不上、发送失败也要关掉socket
+				if(server!=null)
+					server.Close();
 				return false;
 			}
 		}
@@ -321,10 +324,9 @@ namespace dalridor
 					ipstr=Array.Find(ipadd,a=>a.AddressFamily==AddressFamily.InterNetwork).ToString();//download()的socket只用IPv4
 					return ipstr;
 				}
-				catch (Exception e)
+				catch
 				{
-					ipstr=e.Message;
-					return ipstr;
+					return ipstr;//解析不出来返回""
 				}
 			}
 		}
@@ -434,11 +436,11 @@ namespace dalridor
                     }
                     if(responsestateresult==200)
                     {
-                        if(host.IndexOf("qidian.com")>0||host.IndexOf("qdmm.com")>0)
+                        if(host.IndexOf("qidian.com")>=0||host.IndexOf("qdmm.com")>=0)
                         {
                             string contenttype=head_estateline("Content-Type");
                             string page="";
-                            if(contenttype.IndexOf("utf-8")>0)
+                            if(contenttype.IndexOf("utf-8",StringComparison.CurrentCultureIgnoreCase)>0)
                                 page=Encoding.UTF8.GetString(htmlcontent);
                             else
                                 page=Encoding.GetEncoding(936).GetString(htmlcontent);
@@ -453,7 +455,7 @@ namespace dalridor
                                 sourceurl=pageurl;
                             }
                         }
-                        else if(host.IndexOf("bookabc.net")>0)
+                        else if(host.IndexOf("bookabc.net")>=0)
                         {
                             string contenttype=head_estateline("Content-Type");
                             string page="";

@@ -494,7 +494,7 @@ namespace dalridor
                                 }
                                 buffer = this.httpdown.htmlcontent;
                             }
-                            if (!this.getcontentaddresult(buffer, Encoding.GetEncoding(936).GetBytes(str)))
+                            if (!this.getcontentaddresult(buffer, Encoding.GetEncoding(936).GetBytes(url)))
                             {
                                 if (nextpage)
                                 {

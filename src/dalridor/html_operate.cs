@@ -715,7 +715,7 @@ namespace dalridor
                                     break;
                                 }
                             }
-                            if (con[i + 1] != 'a')
+                            if ((i + 2) >= len || con[i + 1] != 'a')
                             {
                                 continue;
                             }
@@ -791,6 +791,10 @@ namespace dalridor
                 {
                     if (con[i] >= 0x81)
                     {
+                        if ((i + 1) >= allleng)
+                        {
+                            break;
+                        }
                         if ((con[i] >= 0xb0) && (con[i] <= 0xf7))
                         {
                             if (con[i + 1] >= 0xa0)

@@ -311,7 +311,7 @@ namespace dalridor
                 byte[] starttag = System.Text.Encoding.GetEncoding(936).GetBytes("<option");
                 byte[] attrname = System.Text.Encoding.GetEncoding(936).GetBytes("value");
                 byte[] endtag = System.Text.Encoding.GetEncoding(936).GetBytes("</option>");
-                if (belnelix_byte_function.byte_icmp(con, ben, starttag, 2) == false)
+                if (belnelix_byte_function.byte_icmp(con, ben, starttag, starttag.Length) == false)
                     return temp;
 
                 int position = ben + starttag.Length;

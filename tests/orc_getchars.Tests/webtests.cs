@@ -91,6 +91,7 @@ namespace orc_getchars.Tests
                 Assert.False(http.autodownload());
                 Assert.Equal(404, http.http_estate());
                 Assert.False(http.initurl("ftp://127.0.0.1/a"));
+                Assert.False(http.initurl("http://" + new string('a', 300) + "/"));
                 //域名先解析出IPv6地址时，还是用IPv4地址连接
                 Assert.True(http.initurl("http://localhost/"));
                 Assert.Equal("127.0.0.1", http.ip);
@@ -147,6 +148,28 @@ namespace orc_getchars.Tests
                 Assert.False(distill.getcontent(server.root + "book/none.html", ref catchnum, false));
                 Assert.Equal(0, catchnum);
             }
+
+            //下一页被重定向：图片地址按重定向后的地址补全
+            Dictionary<string, byte[]> moved = book();
+            moved["/moved/2.html"] = gb("<html><body><div id=\"content\">第二页的正文。<img src=\"pic/2.gif\"></div></body></html>");
+            using (testserver server = new testserver(context =>
+            {
+                byte[] body;
+                if (context.Request.Url.AbsolutePath == "/book/2.html")
+                    context.Response.Redirect("/moved/2.html");
+                else if (moved.TryGetValue(context.Request.Url.AbsolutePath, out body))
+                    testserver.send(context, body);
+                else
+                    return false;
+                return true;
+            }))
+            {
+                distillcontent distill = rules();
+                distill.multirun = 1;
+                int catchnum = 0;
+                Assert.True(distill.getcontent(server.root + "book/1.html", ref catchnum, true));
+                Assert.EndsWith("第二页的正文。<img src=\"" + server.root + "moved/pic/2.gif\" /><br/>", distill.catchlist[0].result);
+            }
         }
 
         [Fact]
@@ -201,6 +224,18 @@ namespace orc_getchars.Tests
             Assert.False(covered.getcontent(url, ref num, false));
             Assert.False(new distillcontent().coveroldrule());
             Assert.False(covered.loadfromfile(rulefile + ".none"));
+
+            //空的内容也存下来，读回来名字还在
+            belnelix_classsave_function save = new belnelix_classsave_function();
+            save.addsingle("empty", new byte[0]);
+            save.addsingle("text", gb("字"));
+            save.addsingle("null", null);
+            belnelix_classsave_function read = new belnelix_classsave_function();
+            read.initfrombyte(save.makebyte());
+            Assert.Equal(3, read.savelist.Count);
+            Assert.Empty(read.savelist[read.find("null", 0)].con);
+            Assert.True(belnelix_classsave_function.savefile_Compress(Path.Combine(dir, "empty.hkw"), new byte[0], 2));
+            Assert.Empty(belnelix_classsave_function.loadtofile_Compress(Path.Combine(dir, "empty.hkw")));
         }
 
         [Fact]
@@ -208,7 +243,7 @@ namespace orc_getchars.Tests
         {
             byte[] parent = gb("http://books.example/a/b/c.html?id=1");
             catchurllist links = new catchurllist();
-            Assert.Equal(3, links.catchurl("前面<a class=\"x\" href=\"d.html\">第<b>二</b>章</a><select><option value='../e.html'>第三章</option></select>"
+            Assert.Equal(3, links.catchurl("前面<a class=\"x\" href=\"d.html\">第<b>二</b>章</a><ol><li value=\"4\">四</li></ol><select><option value='../e.html'>第三章</option></select>"
                 + "<a href=\"http://other.example/f.html\">外面</a><a name=\"top\">顶</a>", parent));
             Assert.Equal("http://books.example/a/b/d.html", links.urllist[0].showurl());
             Assert.Equal("第二章", links.urllist[0].showlabel());
@@ -245,6 +280,10 @@ namespace orc_getchars.Tests
             Assert.Equal("正文<br/>“好”→&amp;<img src=\"http://books.example/1.gif\" /><a href=\"2.html\">下一页</a><br/>&lt;p&gt;＆完",
                 belnelix_htmltowml.htmltowmlcontent(gb("正文<br/>&ldquo;好&rdquo;&rarr;&amp;<img src=\"http://books.example/1.gif\" /><a href=\"2.html\">下一页</a><p>&完")));
             Assert.Equal("", belnelix_htmltowml.htmltowmlcontent(null));
+            Assert.Equal("春a　b", belnelix_htmltowml.htmltowmltitle(gb("春a b")));
+            Assert.Equal("春a　b", belnelix_htmltowml.htmltowmlcontent(gb("春a b")));
+            Assert.Equal("&lt;img　src=&quot;1.gif&quot;<br/>&lt;a　href=&quot;2.html&quot;&gt;下页",
+                belnelix_htmltowml.htmltowmlcontent(gb("<img src=\"1.gif\"<br/><a href=\"2.html\">下页")));
         }
 
         [Fact]
@@ -256,9 +295,12 @@ namespace orc_getchars.Tests
             string expected = new string(text.Where(c => c != '，').Distinct().OrderBy(c => c).ToArray());
             Assert.Equal(expected, new string(chars.OrderBy(c => c).ToArray()));
             Assert.Null(html_operate.getCode(new byte[10]));
+            //最后一个字只有前一个字节
+            Assert.Equal(html_operate.html_get_character(page), html_operate.html_get_character(page.Concat(new byte[] { 0xb4 }).ToArray()));
 
             Assert.Equal("正文文字结束", Encoding.GetEncoding(936).GetString(html_operate.html_get_straight_matter(
                 gb("<p>正文<a href=\"x.html\">链接</a>文字<anchor>锚点<go href=\"y\"/></anchor>结束</p>"))));
+            Assert.Equal("正文", Encoding.GetEncoding(936).GetString(html_operate.html_get_straight_matter(gb("正文<"))));
 
             Assert.True(html_operate.IfWap(gb("<?xml version=\"1.0\"?><wml><card>卡片</card></wml>")));
             Assert.True(html_operate.IfWap(gb("<!DOCTYPE wml PUBLIC \"-//WAPFORUM//DTD WML 1.1//EN\">")));
